@@ -1,0 +1,12 @@
+namespace TelmeLor.Complementary
+{
+	/// <summary>
+	/// Story is 0, so an unassigned ChapterType reads as Story.
+	/// </summary>
+	public enum ChapterType
+	{
+		Story,
+		Challenge,
+		Tutorial
+	}
+}

@@ -1,5 +1,5 @@
 using UnityEngine;
-using TelmeLor.LevelGeneratorV2;
+using TelmeLor.Complementary;
 using TelmeLor.Framework.FSM;
 using TelmeLor.Framework;
 

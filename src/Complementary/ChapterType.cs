@@ -5,6 +5,7 @@ namespace TelmeLor.Complementary
 	/// </summary>
 	public enum ChapterType
 	{
+		Empty = -1,
 		Story,
 		Challenge,
 		Tutorial

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using FCUtility;
 using TelmeLor.Framework;
 
 namespace TelmeLor.Complementary

@@ -1,6 +1,5 @@
 using System;
 using TelmeLor.Framework;
-using TelmeLor.Extension;
 
 namespace TelmeLor.Complementary
 {

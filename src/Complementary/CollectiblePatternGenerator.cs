@@ -1,5 +1,4 @@
 using UnityEngine;
-using TelmeLor.LevelGeneratorV2;
 using TelmeLor.Framework;
 using System;
 

@@ -294,7 +294,7 @@ namespace TelmeLor.Complementary
 			controlMap[(int)AbstractButtonCode.Start] = TelmeLor.Framework.UniButtonCode.Start;
 			controlMap[(int)AbstractButtonCode.Confirm] = TelmeLor.Framework.UniButtonCode.Confirm;
 			controlMap[(int)AbstractButtonCode.Cancel] = TelmeLor.Framework.UniButtonCode.Cancel;
-			controlMap[(int)AbstractButtonCode.Select] = TelmeLor.Framework.UniButtonCode.Select;
+			controlMap[(int)AbstractButtonCode.Tutorial] = TelmeLor.Framework.UniButtonCode.Select;
 			controlMap[(int)AbstractButtonCode.BoostLeft] = TelmeLor.Framework.UniButtonCode.L1;
 			controlMap[(int)AbstractButtonCode.BoostRight] = TelmeLor.Framework.UniButtonCode.R1;
 			controlMap[(int)AbstractButtonCode.TrickLeft] = TelmeLor.Framework.UniButtonCode.L2;

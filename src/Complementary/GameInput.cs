@@ -34,10 +34,10 @@ namespace TelmeLor.Complementary
                 
 				// All four navigation actions share the same two timing values, 0.4 and 0.2, and
 				// each is triggered by either the D-pad or the left stick in that direction.
-				_actions[(int)InputActionType.NavLeft] = new InputActionNavigation(0.4f, 0.2f, new TelmeLor.Framework.UniButtonCode[] { TelmeLor.Framework.UniButtonCode.DPadLeft, TelmeLor.Framework.UniButtonCode.LStickLeft });
-                _actions[(int)InputActionType.NavRight] = new InputActionNavigation(0.4f, 0.2f, new TelmeLor.Framework.UniButtonCode[] { TelmeLor.Framework.UniButtonCode.DPadRight, TelmeLor.Framework.UniButtonCode.LStickRight });
-                _actions[(int)InputActionType.NavUp] = new InputActionNavigation(0.4f, 0.2f, new TelmeLor.Framework.UniButtonCode[] { TelmeLor.Framework.UniButtonCode.DPadUp, TelmeLor.Framework.UniButtonCode.LStickUp });
-                _actions[(int)InputActionType.NavDown] = new InputActionNavigation(0.4f, 0.2f, new TelmeLor.Framework.UniButtonCode[] { TelmeLor.Framework.UniButtonCode.DPadDown, TelmeLor.Framework.UniButtonCode.LStickDown });
+				_actions[(int)InputActionType.NavigationLeft] = new InputActionNavigation(0.4f, 0.2f, new TelmeLor.Framework.UniButtonCode[] { TelmeLor.Framework.UniButtonCode.DPadLeft, TelmeLor.Framework.UniButtonCode.LStickLeft });
+                _actions[(int)InputActionType.NavigationRight] = new InputActionNavigation(0.4f, 0.2f, new TelmeLor.Framework.UniButtonCode[] { TelmeLor.Framework.UniButtonCode.DPadRight, TelmeLor.Framework.UniButtonCode.LStickRight });
+                _actions[(int)InputActionType.NavigationUp] = new InputActionNavigation(0.4f, 0.2f, new TelmeLor.Framework.UniButtonCode[] { TelmeLor.Framework.UniButtonCode.DPadUp, TelmeLor.Framework.UniButtonCode.LStickUp });
+                _actions[(int)InputActionType.NavigationDown] = new InputActionNavigation(0.4f, 0.2f, new TelmeLor.Framework.UniButtonCode[] { TelmeLor.Framework.UniButtonCode.DPadDown, TelmeLor.Framework.UniButtonCode.LStickDown });
 
                 _values = new InputValueBase[System.Enum.GetValues(typeof(InputValueType)).Length];
                 // The bool picks the screen half or stick side: true is left, false is right.

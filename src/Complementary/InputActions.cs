@@ -305,7 +305,7 @@ namespace TelmeLor.Complementary
 
 		void OnTap(TelmeLor.Framework.UniTouch touch)
 		{
-			if (touch.type == UniTouch.TYPE.TOUCH)
+			if (touch.type == UniTouchType.ScreenTouch)
 			{
 				tapReadyThisFrame = true;
 			}

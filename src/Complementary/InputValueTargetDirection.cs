@@ -217,7 +217,7 @@ namespace TelmeLor.Complementary
 		}
 
         private bool DetectFirstTouch(UniTouch touch) {
-            if (touch.type != UniInputEventType.Began) {
+            if (touch.phase != TouchPhase.Began) {
                 return false;
             }
 

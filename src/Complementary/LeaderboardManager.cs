@@ -65,7 +65,7 @@ namespace TelmeLor.Complementary
         /// </summary>
         private int _domainID = 3;
 
-        private string _serviceHubUrl = "https://leaderboard-hub.example/titles/entwined/domains";
+        public string _serviceHubUrl = "https://leaderboard-hub.example/titles/entwined/domains";
         private string _zoneHubUrl = String.Empty;
         private string _gatewayUrl = String.Empty;
         private string _access_token = String.Empty;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using TelmeLor.Framework;
 using TelmeLor.Framework.FSM;
+using TelmeLor.Framework.Networking;
 
 namespace TelmeLor.Complementary
 {

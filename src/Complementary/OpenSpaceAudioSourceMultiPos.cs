@@ -1,7 +1,6 @@
 using UnityEngine;
 
 
-using Assets.Scripts;
 
 namespace TelmeLor.Complementary {
 	/// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TelmeLor;
 using TelmeLor.Framework;
-using TelmeLor.SpawnSystem;
 
 namespace TelmeLor.Complementary
 {

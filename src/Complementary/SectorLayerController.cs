@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using TelmeLor;
-using TelmeLor.Audio;
-using TelmeLor.Popup;
 using TelmeLor.Framework;
 
 namespace TelmeLor.Complementary

@@ -4,7 +4,6 @@ using TelmeLor;
 using TelmeLor.Complementary;
 
 
-using TelmeLor.Math3D;
 using TelmeLor.Framework;
 
 namespace TelmeLor.Complementary

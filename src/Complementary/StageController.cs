@@ -338,7 +338,7 @@ namespace TelmeLor.Complementary {
             // returns to mode select.
             if (_readyToSwitchToMainMode) {
                 _readyToSwitchToMainMode = false;
-                _endTimer.Start(duration: 2, onEnd: OnEndTimerEnd);
+                _endTimer.Start(timeLimit: 2, finishCallback: OnEndTimerEnd);
                 _doGen = false;
             }
             // Set when lives reach 0 in doCollisionResult. The end process runs here, after the
@@ -390,12 +390,12 @@ namespace TelmeLor.Complementary {
             // A drop in trail alone only swaps after the delay.
             if (phase.modelState < prevPhase.modelState) {
                 _gameplayControllerRef.PlayDevolutionEffectRing();
-                _devolveTimer.Start(duration: 1, onEnd: (GeneralTimer obj) => {
+                _devolveTimer.Start(timeLimit: 1, finishCallback: (GeneralTimer obj) => {
                     _gameplayControllerRef.EvolveDevolveFB(phase, true, false);
                     _gameplayControllerRef.PlayDevolutionEffectParticles();
                 });
             } else if (phase.trailState < prevPhase.trailState) {
-                _devolveTimer.Start(duration: 1, onEnd: (GeneralTimer obj) => {
+                _devolveTimer.Start(timeLimit: 1, finishCallback: (GeneralTimer obj) => {
                     _gameplayControllerRef.EvolveDevolveFB(phase, true, false);
                     _gameplayControllerRef.PlayDevolutionEffectParticles();
                 });
@@ -760,7 +760,7 @@ namespace TelmeLor.Complementary {
         }
 
         private void onSlowDownFinish(GeneralTimer obj) {
-            this._speedUpTimer.Start(duration: 0.7f, onEnd: onSpeedUpEnd, onUpdate: onSpeedUpUpdate);
+            this._speedUpTimer.Start(timeLimit: 0.7f, finishCallback: onSpeedUpEnd, updateCallback: onSpeedUpUpdate);
         }
 
         private void onSlowDownUpdate(GeneralTimer obj) {
@@ -829,7 +829,7 @@ namespace TelmeLor.Complementary {
                 this._gameplayControllerRef.StatusUI.ComboBreak();
                 this._gameplayControllerRef.DevolveFB();
                 _effectColorChangeTimer.Reset();
-                _effectColorChangeTimer.Start(0.5f, onEnd: onEndColorChangeTimer);
+                _effectColorChangeTimer.Start(0.5f, finishCallback: onEndColorChangeTimer);
                 // A failure cancels any pending multiplier visuals.
                 this._doMultiplierUpdate = false;
 
@@ -958,8 +958,8 @@ namespace TelmeLor.Complementary {
             _devolveTimer = new GeneralTimer();
             _effectColorChangeTimer = new GeneralTimer();
             // These run on unscaled time because they change the game time scale themselves.
-            _slowDownTimer = new GeneralTimer(runsUsingUnscaledTime: true);
-            _speedUpTimer = new GeneralTimer(runsUsingUnscaledTime: true);
+            _slowDownTimer = new GeneralTimer(useRealTime: true);
+            _speedUpTimer = new GeneralTimer(useRealTime: true);
             _obstacles = new LazyList<ObstacleDataBlock>();
         }
 

@@ -5,7 +5,6 @@ using TelmeLor;
 using TelmeLor.Complementary;
 
 
-using TelmeLor.Math3D;
 using TelmeLor.Framework;
 
 namespace TelmeLor.Complementary

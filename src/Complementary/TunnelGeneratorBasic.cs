@@ -534,7 +534,7 @@ namespace TelmeLor.Complementary
 		public void GenerateDragonSection()
 		{
 			// Any dragon type other than OpenSpace uses the loopable layout.
-			if (_data.TypeOfDragon == TunnelDataNew.DragonType.OpenSpace)
+			if (_data.TypeOfDragon == TunnelDataNew.DragonSectionType.OpenSpace)
 			{
 				GenerateDragonOpenSpace();
 			}

@@ -12,7 +12,7 @@ namespace TelmeLor.Complementary
 				private UIScreenTutorialMobile _tutorialUIScreen = null;
 				private bool IsStarted = false;
 				private Action _endCallback;
-				public void Play (Action endCallback , bool hasBackButton)
+				public void Play (Action endCallback , bool hasBackButton = false)
 				{
 						// Play while a run is in progress is ignored, and the new callback is
 						// dropped.

@@ -37,10 +37,10 @@ namespace TelmeLor.Complementary
 		{
 			fadeTimer.useRealTime = useRealTime;
 			
-			// Single mode needs one fade fewer than images, because the last image is not faded
+			// Once mode needs one fade fewer than images, because the last image is not faded
 			// back to the first. With useWait and 3 images that is 5 steps, against 6 when
 			// looping.
-			if (chainType == TelmeLor.Framework.ChainType.Single)
+			if (chainType == TelmeLor.Framework.ChainType.Once)
 			{
 				// An empty infoArray gives a negative length here and throws, so at least one
 				// image is required.
@@ -120,7 +120,7 @@ namespace TelmeLor.Complementary
 			
 			// index already points at the fade target, so reaching the last image means the single
 			// pass has finished; the callback is cleared so it runs only once.
-			if (chainType == TelmeLor.Framework.ChainType.Single && index == infoArray.Length - 1)
+			if (chainType == TelmeLor.Framework.ChainType.Once && index == infoArray.Length - 1)
 			{
 				if (callback != null)
 				{

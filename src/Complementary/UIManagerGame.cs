@@ -12,6 +12,7 @@ namespace TelmeLor.Complementary
 	/// </summary>
 	public class UIManagerGame : UIManagerBase<UIScreenType>
 	{
+		public static UIManagerGame Instance { get { return SingletonBase<UIManagerGame>.Instance; } }
 		#region |||||||||||||||||||| FIELDS ||||||||||||||||||||||
 
 

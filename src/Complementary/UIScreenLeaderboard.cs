@@ -318,7 +318,7 @@ namespace TelmeLor.Complementary
 				{
 					RefreshLeaderboard();
 				}
-				else if (requestType == RequestType.AllPlayers)
+				else if (requestType == RequestType.Global)
 				{
 					RefreshGlobal();
 				}

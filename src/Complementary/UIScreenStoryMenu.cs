@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 
 using TelmeLor.Framework;
-using TelmeLor.Pooling;
 
 namespace TelmeLor.Complementary
 {
@@ -211,7 +210,7 @@ namespace TelmeLor.Complementary
                 }
                 subCurve.isLoop = false;
 
-                chapterTweenLocalPosList[i].Tween(subCurve, isInit ? 0 : tweenPosTime, TweenType.QuadOut);
+                chapterTweenLocalPosList[i].Tween(subCurve, isInit ? 0 : tweenPosTime, TweenType.QuadOut, true, null);
             }
         }
         protected override void Update()

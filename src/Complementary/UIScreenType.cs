@@ -17,9 +17,16 @@ namespace TelmeLor.Complementary
 		LoadingScreen,
 
 		TitleScreen,
+		MovieScreen,
+		TagLineScreen,
+		WhiteScreen,
+		SplitEffectScreen,
+		ChapterTitleScreen,
+		AutoSaveScreen,
 
 		ChallengeHudScreen,
 		ChallengeRetryScreen,
+		StoryHudScreen,
 		PauseScreen,
 		StatusDebugScreen,
 
@@ -27,17 +34,22 @@ namespace TelmeLor.Complementary
 		/// menu
 		/// </summary>
 		ChallengeMenuScreen,
+		MainScreen,
+		StoryMenuScreen,
 
 		/// <summary>
 		/// 전역 UI
 		/// </summary>
 		OptionScreen,
+		VolumeSettingsScreen,
+		ControlSettingsScreen,
 		
 		/// <summary>
 		/// 리더보드
 		/// </summary>
 		LeaderboardScreen,
 		CreditScreen,
+		TutorialScreen,
 		TutorialScreenMobile,
 		UnlockableScreen,
 		UnlockableDisplayScreen

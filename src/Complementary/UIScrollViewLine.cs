@@ -1,4 +1,5 @@
 using UnityEngine;
+using TelmeLor.Framework;
 
 namespace TelmeLor.Complementary
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JalveZo;
 using TelmeLor;
 
 namespace TelmeLor.Framework

@@ -1,4 +1,3 @@
-using Timer;
 
 namespace TelmeLor.Framework
 {

@@ -154,12 +154,12 @@ namespace TelmeLor.Framework
             base.TweenOut(time, endCallback);
 		}
 
-		public virtual void Tween(float target, float time, TweenType tweenType)
+		public virtual void Tween(float target, float time, TweenType tweenType = TweenType.QuadOut)
 		{
 			Tween(target, time, tweenType, null);
 		}
 
-		public virtual void Tween(float start, float target, float time, TweenType tweenType)
+		public virtual void Tween(float start, float target, float time, TweenType tweenType = TweenType.QuadOut)
 		{
 			Tween(start, target, time, tweenType, null);
 		}
@@ -215,7 +215,7 @@ namespace TelmeLor.Framework
 			tweenTimer.Start(time, OnTimerFinish, OnTimerUpdate);
 		}
 
-		public virtual void TweenActiveIn(float target, float time, TweenType tweenType, System.Action<UITweenBase> endCallback)
+		public virtual void TweenActiveIn(float target, float time, TweenType tweenType = TweenType.QuadOut, System.Action<UITweenBase> endCallback = null)
 		{
 			isToggleActive = false;
             // Activation happens before the timer starts, since an inactive object would not show
@@ -240,7 +240,7 @@ namespace TelmeLor.Framework
 			tweenTimer.Start(time, OnTimerFinish, OnTimerUpdate);
 		}
 
-		public virtual void TweenActiveOut(float target, float time, TweenType tweenType, System.Action<UITweenBase> endCallback)
+		public virtual void TweenActiveOut(float target, float time, TweenType tweenType = TweenType.QuadOut, System.Action<UITweenBase> endCallback = null)
 		{
 			// The object is hidden in OnTimerFinish only after the fade reaches its target;
 			// stopping the tween early leaves it active.
@@ -322,7 +322,7 @@ namespace TelmeLor.Framework
 		/// Repeats forever between start and end, e.g. start 1, end 0.2 gives 1→0.2→1→…, until
 		/// StopTween is called.
 		/// </summary>
-		public void Blink(float start, float end, float forwardTime, float backwardTime, TweenType forwardType, TweenType backwardType)
+		public void Blink(float start, float end, float forwardTime, float backwardTime, TweenType forwardType = TweenType.Linear, TweenType backwardType = TweenType.Linear)
 		{
 			isToggleActive = false;
 			for (int i = 0; i < _matFadeList.Count; ++i)

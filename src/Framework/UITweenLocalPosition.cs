@@ -100,7 +100,7 @@ namespace TelmeLor.Framework
         }
 
         //tween with target
-        public virtual void Tween(ref Vector3 target, float time, TweenType tweenType)
+        public virtual void Tween(ref Vector3 target, float time, TweenType tweenType = TweenType.QuadOut)
         {
             Tween(ref target, time, tweenType, null);
         }
@@ -110,7 +110,7 @@ namespace TelmeLor.Framework
         }
 
 
-        public virtual void Tween(Vector3 target, float time, TweenType tweenType)
+        public virtual void Tween(Vector3 target, float time, TweenType tweenType = TweenType.QuadOut)
         {
             Tween(ref target, time, tweenType, null);
         }

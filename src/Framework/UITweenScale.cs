@@ -91,7 +91,7 @@ namespace TelmeLor.Framework
             base.TweenOut(time, endCallback);
         }
         
-        public virtual void Tween(Vector3 target, float time, TweenType tweenType)
+        public virtual void Tween(Vector3 target, float time, TweenType tweenType = TweenType.QuadOut)
         {
             Vector3 start = _mTrans.localScale;
             InternalTween(ref start, ref target, time, tweenType, null);
@@ -175,7 +175,7 @@ namespace TelmeLor.Framework
         /// <summary>
         /// Takes the current scale as the punch origin.
         /// </summary>
-        public void Punch(Vector3 end, Vector3 punchMax, float punchTime, float recoverTime, TweenType punchType, TweenType recoverType)
+        public void Punch(Vector3 end, Vector3 punchMax, float punchTime, float recoverTime, TweenType punchType = TweenType.QuadOut, TweenType recoverType = TweenType.QuadIn)
         {
             this.startProc1 = _mTrans.localScale;
             SystemUtil.Copy(ref punchMax, ref this.targetProc1);
@@ -195,7 +195,7 @@ namespace TelmeLor.Framework
         /// <summary>
         /// Pulses start to end and back, repeating, until another tween replaces it.
         /// </summary>
-        public void Blink(Vector3 start, Vector3 end, float forwardTime, float backwardTime, TweenType forwardType, TweenType backwardType)
+        public void Blink(Vector3 start, Vector3 end, float forwardTime, float backwardTime, TweenType forwardType = TweenType.QuadOut, TweenType backwardType = TweenType.QuadIn)
         {
             SystemUtil.Copy(ref start, ref this.startProc1);
             SystemUtil.Copy(ref end, ref this.targetProc1);

@@ -46,5 +46,9 @@ namespace TelmeLor.Framework
 		/// </summary>
 		Confirm, // Confirmボタン
 		Cancel, // Cancelボタン
+
+		DPadX_Press, DPadX_InvPress, DPadY_Press, DPadY_InvPress,
+		LStickX_Press, LStickX_InvPress, LStickY_Press, LStickY_InvPress,
+		RStickX_Press, RStickX_InvPress, RStickY_Press, RStickY_InvPress,
 	}
 }

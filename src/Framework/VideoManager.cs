@@ -62,13 +62,13 @@ namespace TelmeLor.Framework
         {
         }
 
-        public void Play(string name, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
+        public void Play(string name, FullScreenMovieControlMode controlMode = default, FullScreenMovieScalingMode scalingMode = default)
         {
             // Plays the movie over a black background, using the path built by GetVideoPath.
             Handheld.PlayFullScreenMovie(GetVideoPath(name), Color.black, controlMode, scalingMode);
         }
 
-        public void Play(string name, Renderer targetRenderer, bool loop, string refName)
+        public void Play(string name, Renderer targetRenderer, bool loop, string refName = null)
         {
             this.refName = refName;
         }
@@ -93,7 +93,7 @@ namespace TelmeLor.Framework
             return string.Format(this.pathTemplate, name);
         }
 
-        public void Stop(string refName)
+        public void Stop(string refName = null)
         {
             // Only clears the started flag; refName is not compared.
             isStarted = false;

@@ -1,0 +1,243 @@
+// Stand-in for the Unity engine's player loop and Time: frames run at a fixed time step, driven by the start program or a test, so that a run repeats exactly.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float timeScale = 1f;
+		public static float deltaTime { get; internal set; }
+		public static float unscaledDeltaTime { get; internal set; }
+		public static float time { get; internal set; }
+		public static float unscaledTime { get; internal set; }
+		public static float realtimeSinceStartup { get; internal set; }
+		public static float timeSinceLevelLoad { get { return time; } }
+		public static int frameCount { get; internal set; }
+		public static float fixedDeltaTime = 0.02f;
+	}
+
+	public class YieldInstruction
+	{
+	}
+
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+
+		public WaitForSeconds(float seconds)
+		{
+			this.seconds = seconds;
+		}
+	}
+
+	public sealed class WaitForEndOfFrame : YieldInstruction
+	{
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; internal set; }
+		public float progress { get { return isDone ? 1f : 0f; } }
+	}
+
+	/// <summary>
+	/// Drives frames: Start, Update, coroutines, LateUpdate, end-of-frame coroutines, then the objects destroyed in the frame.
+	/// </summary>
+	public static class PlayerLoop
+	{
+		public static float frameTime = 1f / 60f;
+		public static bool quitRequested;
+
+		static readonly List<Behaviour> behaviours = new List<Behaviour>();
+		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+		static readonly List<Invocation> invokes = new List<Invocation>();
+
+		class Invocation
+		{
+			public MonoBehaviour target;
+			public string method;
+			public float time;
+		}
+
+		internal static void Register(Behaviour b)
+		{
+			behaviours.Add(b);
+		}
+
+		internal static void QueueDestroy(Object obj, float delay = 0f)
+		{
+			destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+		}
+
+		internal static void AddInvoke(MonoBehaviour target, string method, float time)
+		{
+			invokes.Add(new Invocation { target = target, method = method, time = Time.time + time });
+		}
+
+		internal static void CancelInvoke(MonoBehaviour target, string method)
+		{
+			invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
+		}
+
+		internal static bool IsInvoking(MonoBehaviour target, string method)
+		{
+			return invokes.Exists(i => i.target == (object)target && i.method == method);
+		}
+
+		public static void RunFrames(int count)
+		{
+			for (int i = 0; i < count; i++)
+				RunFrame();
+		}
+
+		public static void RunFrame()
+		{
+			Time.frameCount++;
+			Time.unscaledDeltaTime = frameTime;
+			Time.deltaTime = frameTime * Time.timeScale;
+			Time.time += Time.deltaTime;
+			Time.unscaledTime += frameTime;
+			Time.realtimeSinceStartup += frameTime;
+			Input.BeginFrame();
+
+			Behaviour[] live = Live();
+			foreach (Behaviour b in live)
+				if (!b.started && Runs(b))
+				{
+					b.started = true;
+					Call(b, "Start");
+				}
+			foreach (Behaviour b in live)
+				if (b.started && Runs(b))
+					Call(b, "Update");
+			foreach (Invocation inv in invokes.ToArray())
+				if (inv.time <= Time.time && invokes.Remove(inv) && inv.target)
+					Call(inv.target, inv.method);
+			ResumeCoroutines(live, false);
+			foreach (Behaviour b in live)
+				if (b.started && Runs(b))
+					Call(b, "LateUpdate");
+			ResumeCoroutines(live, true);
+
+			foreach (KeyValuePair<Object, float> kv in destroyQueue.ToArray())
+				if (kv.Value <= Time.time)
+				{
+					destroyQueue.Remove(kv);
+					if (kv.Key)
+						kv.Key.DestroyNow();
+				}
+		}
+
+		/// <summary>
+		/// Sends OnApplicationPause(paused) to every behaviour, as the engine does when the app goes to or comes from the background.
+		/// </summary>
+		public static void SendApplicationPause(bool paused)
+		{
+			foreach (Behaviour b in Live())
+				if (b is MonoBehaviour)
+					Call(b, "OnApplicationPause", paused);
+		}
+
+		/// <summary>
+		/// Sends OnApplicationQuit to every behaviour, then destroys every object, as the engine does on quitting.
+		/// </summary>
+		public static void Quit()
+		{
+			foreach (Behaviour b in Live())
+				if (b is MonoBehaviour)
+					Call(b, "OnApplicationQuit");
+			foreach (GameObject go in GameObject.all.ToArray())
+				if (go && go.transform.parent == null)
+					go.DestroyNow();
+		}
+
+		static Behaviour[] Live()
+		{
+			behaviours.RemoveAll(b => b._destroyed);
+			return behaviours.ToArray();
+		}
+
+		static bool Runs(Behaviour b)
+		{
+			return !b._destroyed && b.enabled && b is MonoBehaviour && b.gameObject.activeInHierarchy;
+		}
+
+		static void Call(Behaviour b, string method, object arg = null)
+		{
+			try
+			{
+				Messages.Invoke(b, method, arg);
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
+		}
+
+		static void ResumeCoroutines(Behaviour[] live, bool endOfFrame)
+		{
+			foreach (Behaviour b in live)
+			{
+				MonoBehaviour mb = b as MonoBehaviour;
+				if (mb == null || mb._destroyed || mb.coroutines.Count == 0)
+					continue;
+				foreach (Coroutine co in mb.coroutines.ToArray())
+					if (!co.done && co.endOfFrame == endOfFrame && Ready(co))
+						Step(mb, co);
+				mb.coroutines.RemoveAll(c => c.done);
+			}
+		}
+
+		static bool Ready(Coroutine co)
+		{
+			if (co.endOfFrame)
+				return true;
+			if (co.child != null)
+				return co.child.done;
+			if (co.frame >= Time.frameCount)
+				return false;
+			if (co.waitFor is WaitForSeconds)
+				return Time.time >= co.resumeTime;
+			if (co.waitFor is WWW)
+				return ((WWW)co.waitFor).isDone;
+			if (co.waitFor is AsyncOperation)
+				return ((AsyncOperation)co.waitFor).isDone;
+			return true;
+		}
+
+		internal static void Step(MonoBehaviour owner, Coroutine co)
+		{
+			co.child = null;
+			co.waitFor = null;
+			co.endOfFrame = false;
+			bool more;
+			try
+			{
+				more = co.routine.MoveNext();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+				more = false;
+			}
+			if (!more || co.done)
+			{
+				co.done = true;
+				return;
+			}
+			object y = co.routine.Current;
+			co.frame = Time.frameCount;
+			if (y is IEnumerator)
+				co.child = owner.StartCoroutine((IEnumerator)y);
+			else if (y is Coroutine)
+				co.child = (Coroutine)y;
+			else if (y is WaitForEndOfFrame)
+				co.endOfFrame = true;
+			else if (y is WaitForSeconds)
+				co.resumeTime = Time.time + ((WaitForSeconds)y).seconds;
+			co.waitFor = y;
+		}
+	}
+}

@@ -1,0 +1,58 @@
+using System.Linq;
+using TelmeLor;
+using TelmeLor.Complementary;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// AudioManager as the game calls it, observed through what the Wwise stand-in was told.
+	/// </summary>
+	public class AudioTests
+	{
+		[Fact]
+		public void InitLoadsTheMusicAndSfxBanks()
+		{
+			AkSoundEngine.loadedBanks.Clear();
+			AudioManager.Init();
+			Assert.Contains(AK.BANKS.MUSIC, AkSoundEngine.loadedBanks);
+			Assert.Contains(AK.BANKS.SFX, AkSoundEngine.loadedBanks);
+		}
+
+		[Fact]
+		public void SavedVolumesReachTheEngineAsRtpcValues()
+		{
+			GameAudioSettings settings = SingletonBase<UserSettings>.Instance.audioSettiings;
+			settings.musicVolume = 0.25f;
+			settings.soundVolume = 0.5f;
+			AudioManager.Init();
+			Assert.Equal(0.25f, AkSoundEngine.rtpcValues[AK.GAME_PARAMETERS.VOLUMEMUSIC]);
+			// One slider drives both the effects and the reverb volume.
+			Assert.Equal(0.5f, AkSoundEngine.rtpcValues[AK.GAME_PARAMETERS.VOLUMESFX]);
+			Assert.Equal(0.5f, AkSoundEngine.rtpcValues[AK.GAME_PARAMETERS.VOLUMEREVERB]);
+			settings.SetDefault();
+		}
+
+		[Fact]
+		public void NestedPausesPauseAndResumeTheAudioOnce()
+		{
+			MainController main = SingletonMonoBase<MainController>.Instance;
+			main.isAudioInit = true;
+			TimeScaleComplimentary.Instance.Initialize();
+			Assert.False(main.IsPaused());
+			AkSoundEngine.postedEvents.Clear();
+
+			main.PauseGame();
+			main.PauseGame();
+			main.UnPauseGame();
+			Assert.Equal(new[] { AK.EVENTS.PAUSE }, PauseEvents());
+			main.UnPauseGame();
+			Assert.Equal(new[] { AK.EVENTS.PAUSE, AK.EVENTS.UNPAUSE }, PauseEvents());
+		}
+
+		static uint[] PauseEvents()
+		{
+			return AkSoundEngine.postedEvents.Select(e => e.eventId).Where(id => id == AK.EVENTS.PAUSE || id == AK.EVENTS.UNPAUSE).ToArray();
+		}
+	}
+}

@@ -11,10 +11,9 @@ namespace Game.Tests
 	public class AudioTests
 	{
 		[Fact]
-		public void InitLoadsTheMusicAndSfxBanks()
+		public void StartUpLoadsTheMusicAndSfxBanks()
 		{
-			AkSoundEngine.loadedBanks.Clear();
-			AudioManager.Init();
+			Engine.Boot();
 			Assert.Contains(AK.BANKS.MUSIC, AkSoundEngine.loadedBanks);
 			Assert.Contains(AK.BANKS.SFX, AkSoundEngine.loadedBanks);
 		}
@@ -36,9 +35,7 @@ namespace Game.Tests
 		[Fact]
 		public void NestedPausesPauseAndResumeTheAudioOnce()
 		{
-			MainController main = SingletonMonoBase<MainController>.Instance;
-			main.isAudioInit = true;
-			TimeScaleComplimentary.Instance.Initialize();
+			MainController main = Engine.Boot();
 			Assert.False(main.IsPaused());
 			AkSoundEngine.postedEvents.Clear();
 

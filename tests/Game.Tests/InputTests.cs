@@ -15,7 +15,7 @@ namespace Game.Tests
 		public InputTests()
 		{
 			// GameInput's steering values read the game area size when they are made.
-			MainController main = SingletonMonoBase<MainController>.Instance;
+			MainController main = Engine.Boot();
 			main.gameScreenWidth = Screen.width;
 			main.gameScreenHeight = Screen.height;
 			GameInput.ResetValue(InputValueType.LeftTargetDirection);

@@ -40,6 +40,6 @@ static class Program
 
 	static LeaderboardManager LeaderboardManagerFound()
 	{
-		return UnityEngine.Object.FindObjectOfType<LeaderboardManager>();
+		return (LeaderboardManager)UnityEngine.Object.FindObjectOfType(typeof(LeaderboardManager));
 	}
 }

@@ -4,9 +4,9 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
-	public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
+	public enum ScreenOrientation { LandscapeLeft = 3, Landscape = 3 }
+	public enum FullScreenMovieControlMode { Full = 0 }
+	public enum FullScreenMovieScalingMode { None = 0 }
 
 	public static class Application
 	{

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
@@ -30,7 +29,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, value, options); }
 
 		internal override void DestroyNow()
 		{
@@ -141,28 +139,10 @@ namespace UnityEngine
 			return co;
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine((IEnumerator)Messages.Find(GetType(), methodName).Invoke(this, null));
-		}
-
 		public void StopCoroutine(IEnumerator routine)
 		{
 			foreach (Coroutine co in coroutines)
 				if (co.routine == routine)
-					co.done = true;
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-				routine.done = true;
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine co in coroutines)
-				if (co.routine.GetType().Name.Contains("<" + methodName + ">"))
 					co.done = true;
 		}
 
@@ -171,31 +151,6 @@ namespace UnityEngine
 			foreach (Coroutine co in coroutines)
 				co.done = true;
 			coroutines.Clear();
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			PlayerLoop.AddInvoke(this, methodName, time);
-		}
-
-		public void CancelInvoke()
-		{
-			PlayerLoop.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			PlayerLoop.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return PlayerLoop.IsInvoking(this, methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

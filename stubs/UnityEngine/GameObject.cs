@@ -6,7 +6,7 @@ using System.Reflection;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
+	public enum PrimitiveType { Sphere = 0, Cube = 3 }
 
 	public sealed class GameObject : Object
 	{
@@ -44,7 +44,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public bool activeInHierarchy
 		{
@@ -143,11 +142,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return Array.FindAll(components.ToArray(), c => type.IsInstanceOfType(c) && !c._destroyed);
-		}
-
 		internal void CollectInChildren(Type type, bool includeInactive, List<Component> into)
 		{
 			if (!includeInactive && !activeInHierarchy)
@@ -202,13 +196,6 @@ namespace UnityEngine
 					received |= Messages.Invoke(c, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transform.children.ToArray())
-				child.gameObject.BroadcastMessage(methodName, value, options);
 		}
 
 		internal override void DestroyNow()

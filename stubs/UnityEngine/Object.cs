@@ -5,7 +5,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum HideFlags { None = 0, HideAndDontSave = 13 }
 
 	public class Object
 	{
@@ -16,11 +16,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return _name; } set { _name = value; } }
 		public HideFlags hideFlags { get; set; }
-
-		public int GetInstanceID()
-		{
-			return _id;
-		}
 
 		public override string ToString()
 		{
@@ -71,21 +66,10 @@ namespace UnityEngine
 				PlayerLoop.QueueDestroy(obj);
 		}
 
-		public static void Destroy(Object obj, float t)
-		{
-			if (!IsNull(obj))
-				PlayerLoop.QueueDestroy(obj, t);
-		}
-
 		public static void DestroyImmediate(Object obj)
 		{
 			if (!IsNull(obj))
 				obj.DestroyNow();
-		}
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			DestroyImmediate(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -94,12 +78,12 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Clone(original, null);
+			return Clone(original);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object copy = Clone(original, null);
+			Object copy = Clone(original);
 			Transform t = copy is GameObject ? ((GameObject)copy).transform : copy is Component ? ((Component)copy).transform : null;
 			if (t != null)
 			{
@@ -109,12 +93,7 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Clone(original, null);
-		}
-
-		static Object Clone(Object original, Dictionary<object, object> map)
+		static Object Clone(Object original)
 		{
 			if (original is GameObject)
 				return ((GameObject)original).CloneHierarchy();
@@ -138,11 +117,6 @@ namespace UnityEngine
 			foreach (Object o in FindAll(type, false))
 				return o;
 			return null;
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
 		}
 
 		public static Object[] FindObjectsOfType(Type type)

@@ -11,11 +11,8 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
-		public static float unscaledTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static int frameCount { get; internal set; }
-		public static float fixedDeltaTime = 0.02f;
 	}
 
 	public class YieldInstruction
@@ -51,39 +48,16 @@ namespace UnityEngine
 		public static bool quitRequested;
 
 		static readonly List<Behaviour> behaviours = new List<Behaviour>();
-		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-		static readonly List<Invocation> invokes = new List<Invocation>();
-
-		class Invocation
-		{
-			public MonoBehaviour target;
-			public string method;
-			public float time;
-		}
+		static readonly List<Object> destroyQueue = new List<Object>();
 
 		internal static void Register(Behaviour b)
 		{
 			behaviours.Add(b);
 		}
 
-		internal static void QueueDestroy(Object obj, float delay = 0f)
+		internal static void QueueDestroy(Object obj)
 		{
-			destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
-		}
-
-		internal static void AddInvoke(MonoBehaviour target, string method, float time)
-		{
-			invokes.Add(new Invocation { target = target, method = method, time = Time.time + time });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Exists(i => i.target == (object)target && i.method == method);
+			destroyQueue.Add(obj);
 		}
 
 		public static void RunFrames(int count)
@@ -98,7 +72,6 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = frameTime;
 			Time.deltaTime = frameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.unscaledTime += frameTime;
 			Time.realtimeSinceStartup += frameTime;
 			Input.BeginFrame();
 
@@ -112,22 +85,17 @@ namespace UnityEngine
 			foreach (Behaviour b in live)
 				if (b.started && Runs(b))
 					Call(b, "Update");
-			foreach (Invocation inv in invokes.ToArray())
-				if (inv.time <= Time.time && invokes.Remove(inv) && inv.target)
-					Call(inv.target, inv.method);
 			ResumeCoroutines(live, false);
 			foreach (Behaviour b in live)
 				if (b.started && Runs(b))
 					Call(b, "LateUpdate");
 			ResumeCoroutines(live, true);
 
-			foreach (KeyValuePair<Object, float> kv in destroyQueue.ToArray())
-				if (kv.Value <= Time.time)
-				{
-					destroyQueue.Remove(kv);
-					if (kv.Key)
-						kv.Key.DestroyNow();
-				}
+			Object[] destroyed = destroyQueue.ToArray();
+			destroyQueue.Clear();
+			foreach (Object o in destroyed)
+				if (o)
+					o.DestroyNow();
 		}
 
 		/// <summary>

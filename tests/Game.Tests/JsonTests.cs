@@ -16,8 +16,8 @@ namespace Game.Tests
 		[Fact]
 		public void SaveReadsBackThroughUpdateState()
 		{
-			GameDataCenter.InitOnce();
-			GameDataCenter.chapterDataStorage.Parse(Chapters);
+			Engine.Boot();
+			JSONNode before = StatusManager.getJsonNode();
 			string save = "{\"chapters\":{\"Chapter 1\":{\"locked\":false,\"highscore\":4321,\"unlockables\":[{\"isUnlocked\":true,\"isViewed\":false},{\"isUnlocked\":false,\"isViewed\":true}]},"
 				+ "\"Water\":{\"locked\":true,\"highscore\":77}},\"ControlSettings\":{\"sensitivity\":0.625,\"useVibration\":true},"
 				+ "\"AudioSettings\":{\"musicVolume\":0.5,\"soundVolume\":0.25},\"Misc\":{\"canSkipIntro\":true,\"numberOfTimesLevelPlayed\":6}}";
@@ -43,6 +43,7 @@ namespace Game.Tests
 			finally
 			{
 				Thread.CurrentThread.CurrentCulture = old;
+				StatusManager.UpdateState(before);
 			}
 		}
 

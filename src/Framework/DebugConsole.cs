@@ -21,8 +21,8 @@ public class DebugMessage
 }
 
 /// <summary>
-/// The log that DebugWindow shows. Every message is kept in messageQueue; while isDebugLogEnabled
-/// is set, it is also written to the Unity log.
+/// The log that DebugWindow shows. While isDebugLogEnabled is set, each message is kept in
+/// messageQueue and written to the Unity log; otherwise it is dropped.
 /// </summary>
 public static class DebugConsole
 {
@@ -32,15 +32,17 @@ public static class DebugConsole
 
 	public static void Log(string message)
 	{
+		if (!isDebugLogEnabled)
+			return;
 		messageQueue.Enqueue(new DebugMessage(DebugMessageLevel.NORMAL, message));
-		if (isDebugLogEnabled)
-			Debug.Log(message);
+		Debug.Log(message);
 	}
 
 	public static void LogError(string message)
 	{
+		if (!isDebugLogEnabled)
+			return;
 		messageQueue.Enqueue(new DebugMessage(DebugMessageLevel.ERROR, message));
-		if (isDebugLogEnabled)
-			Debug.LogError(message);
+		Debug.LogError(message);
 	}
 }

@@ -163,7 +163,7 @@ namespace TelmeLor.Framework
         /// </summary>
         static private string dntFilter(string text)
         {
-            string[] strParts = text.Split(dntSplitFront, StringSplitOptions.RemoveEmptyEntries);
+            string[] strParts = text.Split(dntSplitFront, StringSplitOptions.None);
 
             if (strParts.Length > 1)
             {

@@ -121,16 +121,16 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			List<Object> found = FindAll(type, false);
-			Array result = Array.CreateInstance(type, found.Count);
-			for (int i = 0; i < found.Count; i++)
-				result.SetValue(found[i], i);
-			return (Object[])result;
+			return TypedArray(type, FindAll(type, false));
 		}
 
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
-			List<Object> found = FindAll(type, true);
+			return TypedArray(type, FindAll(type, true));
+		}
+
+		static Object[] TypedArray(Type type, List<Object> found)
+		{
 			Array result = Array.CreateInstance(type, found.Count);
 			for (int i = 0; i < found.Count; i++)
 				result.SetValue(found[i], i);

@@ -80,15 +80,15 @@ namespace UnityEngine
 				if (!b.started && Runs(b))
 				{
 					b.started = true;
-					Call(b, "Start");
+					Messages.Invoke(b, "Start", null);
 				}
 			foreach (Behaviour b in live)
 				if (b.started && Runs(b))
-					Call(b, "Update");
+					Messages.Invoke(b, "Update", null);
 			ResumeCoroutines(live, false);
 			foreach (Behaviour b in live)
 				if (b.started && Runs(b))
-					Call(b, "LateUpdate");
+					Messages.Invoke(b, "LateUpdate", null);
 			ResumeCoroutines(live, true);
 
 			Object[] destroyed = destroyQueue.ToArray();
@@ -105,7 +105,7 @@ namespace UnityEngine
 		{
 			foreach (Behaviour b in Live())
 				if (b is MonoBehaviour)
-					Call(b, "OnApplicationPause", paused);
+					Messages.Invoke(b, "OnApplicationPause", paused);
 		}
 
 		/// <summary>
@@ -115,7 +115,7 @@ namespace UnityEngine
 		{
 			foreach (Behaviour b in Live())
 				if (b is MonoBehaviour)
-					Call(b, "OnApplicationQuit");
+					Messages.Invoke(b, "OnApplicationQuit", null);
 			foreach (GameObject go in GameObject.all.ToArray())
 				if (go && go.transform.parent == null)
 					go.DestroyNow();
@@ -130,18 +130,6 @@ namespace UnityEngine
 		static bool Runs(Behaviour b)
 		{
 			return !b._destroyed && b.enabled && b is MonoBehaviour && b.gameObject.activeInHierarchy;
-		}
-
-		static void Call(Behaviour b, string method, object arg = null)
-		{
-			try
-			{
-				Messages.Invoke(b, method, arg);
-			}
-			catch (Exception e)
-			{
-				Debug.LogException(e);
-			}
 		}
 
 		static void ResumeCoroutines(Behaviour[] live, bool endOfFrame)

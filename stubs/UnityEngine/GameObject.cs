@@ -91,6 +91,11 @@ namespace UnityEngine
 
 		internal Component AddComponentInternal(Component c)
 		{
+			// Serialized string fields start empty, never null, as the engine's serializer gives them.
+			for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (f.FieldType == typeof(string) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && f.GetValue(c) == null)
+						f.SetValue(c, "");
 			c.gameObject = this;
 			components.Add(c);
 			Behaviour b = c as Behaviour;

@@ -99,7 +99,7 @@ namespace Game.Tests
 			}
 			LeaderboardManager manager = LeaderboardManager.Instance;
 			string hubUrl = manager._serviceHubUrl;
-			manager._serviceHubUrl = "http://127.0.0.1:" + _port + "/titles/entwined/domains";
+			manager._serviceHubUrl = "http://127.0.0.1:" + _port + "/titles/game/domains";
 			Engine.Frames(1);
 			manager.Login();
 			manager._serviceHubUrl = hubUrl;

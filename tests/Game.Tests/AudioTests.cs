@@ -1,4 +1,3 @@
-using System.Linq;
 using TelmeLor;
 using TelmeLor.Complementary;
 using Xunit;
@@ -30,26 +29,6 @@ namespace Game.Tests
 			Assert.Equal(0.5f, AkSoundEngine.rtpcValues[AK.GAME_PARAMETERS.VOLUMESFX]);
 			Assert.Equal(0.5f, AkSoundEngine.rtpcValues[AK.GAME_PARAMETERS.VOLUMEREVERB]);
 			settings.SetDefault();
-		}
-
-		[Fact]
-		public void NestedPausesPauseAndResumeTheAudioOnce()
-		{
-			MainController main = Engine.Boot();
-			Assert.False(main.IsPaused());
-			AkSoundEngine.postedEvents.Clear();
-
-			main.PauseGame();
-			main.PauseGame();
-			main.UnPauseGame();
-			Assert.Equal(new[] { AK.EVENTS.PAUSE }, PauseEvents());
-			main.UnPauseGame();
-			Assert.Equal(new[] { AK.EVENTS.PAUSE, AK.EVENTS.UNPAUSE }, PauseEvents());
-		}
-
-		static uint[] PauseEvents()
-		{
-			return AkSoundEngine.postedEvents.Select(e => e.eventId).Where(id => id == AK.EVENTS.PAUSE || id == AK.EVENTS.UNPAUSE).ToArray();
 		}
 	}
 }

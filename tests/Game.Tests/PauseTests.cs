@@ -12,13 +12,16 @@ namespace Game.Tests
 		public void NestedPausesHoldEveryGameTimeScaleAtZeroUntilTheLastUnpause()
 		{
 			MainController main = Engine.Boot();
+			AkSoundEngine.postedEvents.Clear();
 			main.PauseGame();
 			main.PauseGame();
 			Assert.Equal(new[] { 0f, 0f, 0f, 0f }, TimeScalesNow());
 			main.UnPauseGame();
 			Assert.Equal(new[] { 0f, 0f, 0f, 0f }, TimeScalesNow());
+			Assert.Equal(new[] { AK.EVENTS.PAUSE }, PauseEvents());
 			main.UnPauseGame();
 			Assert.Equal(new[] { 1f, 1f, 1f, 1f }, TimeScalesNow());
+			Assert.Equal(new[] { AK.EVENTS.PAUSE, AK.EVENTS.UNPAUSE }, PauseEvents());
 			Assert.False(main.IsPaused());
 
 			// An unpause with nothing paused is not banked against the next pause.
@@ -83,6 +86,11 @@ namespace Game.Tests
 		static float[] TimeScalesNow()
 		{
 			return Enum.GetValues(typeof(TimeScales)).Cast<TimeScales>().Select(t => TimeScaleComplimentary.Instance.GetTimeScale(t)).ToArray();
+		}
+
+		static uint[] PauseEvents()
+		{
+			return AkSoundEngine.postedEvents.Select(e => e.eventId).Where(id => id == AK.EVENTS.PAUSE || id == AK.EVENTS.UNPAUSE).ToArray();
 		}
 	}
 }

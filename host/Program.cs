@@ -22,11 +22,16 @@ static class Program
 
 		MainController main = new GameObject("MainController").AddComponent<MainController>();
 		object state = null;
+		LeaderboardManager board = null;
 		for (int frame = 0; (frames < 0 || frame < frames) && !stop && !PlayerLoop.quitRequested; frame++)
 		{
 			PlayerLoop.RunFrame();
-			if (hubUrl != null && LeaderboardManagerFound() != null)
-				LeaderboardManagerFound()._serviceHubUrl = hubUrl;
+			if (hubUrl != null && board == null)
+			{
+				board = (LeaderboardManager)UnityEngine.Object.FindObjectOfType(typeof(LeaderboardManager));
+				if (board != null)
+					board._serviceHubUrl = hubUrl;
+			}
 			if (main.GetFSMRef() != null && !Equals(main.GetFSMRef().GetCurrentStateID(), state))
 			{
 				state = main.GetFSMRef().GetCurrentStateID();
@@ -36,10 +41,5 @@ static class Program
 		}
 		PlayerLoop.Quit();
 		return 0;
-	}
-
-	static LeaderboardManager LeaderboardManagerFound()
-	{
-		return (LeaderboardManager)UnityEngine.Object.FindObjectOfType(typeof(LeaderboardManager));
 	}
 }

@@ -20,8 +20,8 @@ namespace UnityEngine
 		public TransparencySortMode transparencySortMode;
 
 		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
-		public float pixelWidth { get { return rect.width * (targetTexture != null ? targetTexture.width : Screen.width); } }
-		public float pixelHeight { get { return rect.height * (targetTexture != null ? targetTexture.height : Screen.height); } }
+		public float pixelWidth { get { return rect.width * TargetWidth; } }
+		public float pixelHeight { get { return rect.height * TargetHeight; } }
 
 		public static Camera main
 		{
@@ -57,8 +57,10 @@ namespace UnityEngine
 		{
 		}
 
-		float PixelX { get { return rect.x * (targetTexture != null ? targetTexture.width : Screen.width); } }
-		float PixelY { get { return rect.y * (targetTexture != null ? targetTexture.height : Screen.height); } }
+		float TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
+		float TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
+		float PixelX { get { return rect.x * TargetWidth; } }
+		float PixelY { get { return rect.y * TargetHeight; } }
 
 		// Half the view size at distance 1 (perspective) or at any distance (orthographic).
 		Vector2 HalfExtent(float z)

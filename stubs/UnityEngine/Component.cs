@@ -40,9 +40,14 @@ namespace UnityEngine
 			Behaviour b = this as Behaviour;
 			if (b != null && gameObject.activeInHierarchy)
 				b.Deactivate();
+			SendDestroy();
+			gameObject.components.Remove(this);
+		}
+
+		internal void SendDestroy()
+		{
 			if (this is MonoBehaviour && ((MonoBehaviour)this).awoken)
 				Messages.Invoke(this, "OnDestroy", null);
-			gameObject.components.Remove(this);
 			_destroyed = true;
 		}
 	}
@@ -79,9 +84,12 @@ namespace UnityEngine
 			if (!awoken)
 			{
 				awoken = true;
-				PlayerLoop.Register(this);
-				if (this is MonoBehaviour)
+				MonoBehaviour mb = this as MonoBehaviour;
+				if (mb != null)
+				{
+					PlayerLoop.Register(mb);
 					Messages.Invoke(this, "Awake", null);
+				}
 				if (_destroyed || !gameObject.activeInHierarchy)
 					return;
 			}

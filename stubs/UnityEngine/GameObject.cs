@@ -16,7 +16,6 @@ namespace UnityEngine
 
 		public int layer;
 		public string tag = "Untagged";
-		public bool isStatic;
 
 		public GameObject() : this("New Game Object")
 		{
@@ -38,7 +37,6 @@ namespace UnityEngine
 		public Transform transform { get { return (Transform)components[0]; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return _activeSelf; } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -217,11 +215,7 @@ namespace UnityEngine
 					b.Deactivate();
 			}
 			foreach (Component c in components.ToArray())
-			{
-				if (c is MonoBehaviour && ((MonoBehaviour)c).awoken)
-					Messages.Invoke(c, "OnDestroy", null);
-				c._destroyed = true;
-			}
+				c.SendDestroy();
 			if (transform.parent != null)
 				transform.parent.children.Remove(transform);
 			_destroyed = true;

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's Object: naming, destruction (deferred to the end of the frame), null-equality of destroyed objects, Instantiate and lookup.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -99,8 +98,7 @@ namespace UnityEngine
 				return ((GameObject)original).CloneHierarchy();
 			if (original is Component)
 				return ((Component)original).gameObject.CloneHierarchy().GetComponent(original.GetType());
-			Object copy = (Object)original.MemberwiseClone();
-			copy._id = ++_nextId;
+			Object copy = original.CloneShallow();
 			copy.name = original.name + "(Clone)";
 			return copy;
 		}

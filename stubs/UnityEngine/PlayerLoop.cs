@@ -47,10 +47,10 @@ namespace UnityEngine
 		public static float frameTime = 1f / 60f;
 		public static bool quitRequested;
 
-		static readonly List<Behaviour> behaviours = new List<Behaviour>();
+		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Object> destroyQueue = new List<Object>();
 
-		internal static void Register(Behaviour b)
+		internal static void Register(MonoBehaviour b)
 		{
 			behaviours.Add(b);
 		}
@@ -75,18 +75,18 @@ namespace UnityEngine
 			Time.realtimeSinceStartup += frameTime;
 			Input.BeginFrame();
 
-			Behaviour[] live = Live();
-			foreach (Behaviour b in live)
+			MonoBehaviour[] live = Live();
+			foreach (MonoBehaviour b in live)
 				if (!b.started && Runs(b))
 				{
 					b.started = true;
 					Messages.Invoke(b, "Start", null);
 				}
-			foreach (Behaviour b in live)
+			foreach (MonoBehaviour b in live)
 				if (b.started && Runs(b))
 					Messages.Invoke(b, "Update", null);
 			ResumeCoroutines(live, false);
-			foreach (Behaviour b in live)
+			foreach (MonoBehaviour b in live)
 				if (b.started && Runs(b))
 					Messages.Invoke(b, "LateUpdate", null);
 			ResumeCoroutines(live, true);
@@ -103,9 +103,8 @@ namespace UnityEngine
 		/// </summary>
 		public static void SendApplicationPause(bool paused)
 		{
-			foreach (Behaviour b in Live())
-				if (b is MonoBehaviour)
-					Messages.Invoke(b, "OnApplicationPause", paused);
+			foreach (MonoBehaviour b in Live())
+				Messages.Invoke(b, "OnApplicationPause", paused);
 		}
 
 		/// <summary>
@@ -113,31 +112,29 @@ namespace UnityEngine
 		/// </summary>
 		public static void Quit()
 		{
-			foreach (Behaviour b in Live())
-				if (b is MonoBehaviour)
-					Messages.Invoke(b, "OnApplicationQuit", null);
+			foreach (MonoBehaviour b in Live())
+				Messages.Invoke(b, "OnApplicationQuit", null);
 			foreach (GameObject go in GameObject.all.ToArray())
 				if (go && go.transform.parent == null)
 					go.DestroyNow();
 		}
 
-		static Behaviour[] Live()
+		static MonoBehaviour[] Live()
 		{
 			behaviours.RemoveAll(b => b._destroyed);
 			return behaviours.ToArray();
 		}
 
-		static bool Runs(Behaviour b)
+		static bool Runs(MonoBehaviour b)
 		{
-			return !b._destroyed && b.enabled && b is MonoBehaviour && b.gameObject.activeInHierarchy;
+			return !b._destroyed && b.enabled && b.gameObject.activeInHierarchy;
 		}
 
-		static void ResumeCoroutines(Behaviour[] live, bool endOfFrame)
+		static void ResumeCoroutines(MonoBehaviour[] live, bool endOfFrame)
 		{
-			foreach (Behaviour b in live)
+			foreach (MonoBehaviour mb in live)
 			{
-				MonoBehaviour mb = b as MonoBehaviour;
-				if (mb == null || mb._destroyed || mb.coroutines.Count == 0)
+				if (mb._destroyed || mb.coroutines.Count == 0)
 					continue;
 				foreach (Coroutine co in mb.coroutines.ToArray())
 					if (!co.done && co.endOfFrame == endOfFrame && Ready(co))

@@ -7,7 +7,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get; internal set; }
 	}
 
 	public static class Resources
@@ -36,8 +35,7 @@ namespace UnityEngine
 				return null;
 			foreach (string file in Directory.GetFiles(dir, Path.GetFileName(path) + ".*"))
 			{
-				byte[] bytes = File.ReadAllBytes(file);
-				return new TextAsset { name = Path.GetFileName(path), bytes = bytes, text = File.ReadAllText(file) };
+				return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
 			}
 			return null;
 		}

@@ -17,7 +17,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { CreditsLineType.Single, CreditsLineType.Empty, CreditsLineType.Double, CreditsLineType.Double, CreditsLineType.Empty, CreditsLineType.Single },
 				credits.Select(c => c.type));
 			Assert.Equal("Credits", credits[0].textTitle);
-			Assert.Equal(new[] { "Ann Lee", "Bo Chen" }, credits[2].textNames);
+			Assert.Equal(new[] { "Gameplay team", "Engine team" }, credits[2].textNames);
 			Assert.Equal("Programming", credits[2].textTitle);
 			Assert.Equal(2, credits[4].value);
 		}

@@ -13,7 +13,7 @@ public class AddSlowMovement : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
     {
-        transform.Translate(transform.forward * moveSpeed * Time.deltaTime);
+        transform.Translate(transform.forward * moveSpeed * Time.deltaTime, Space.World);
 	}
 
     /// <summary>
@@ -21,6 +21,6 @@ public class AddSlowMovement : MonoBehaviour
     /// </summary>
     public void ManualUpdate(float deltaTime)
     {
-        transform.Translate(transform.forward * moveSpeed * deltaTime);
+        transform.Translate(transform.forward * moveSpeed * deltaTime, Space.World);
     }
 }

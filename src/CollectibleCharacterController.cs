@@ -207,9 +207,10 @@ namespace TelmeLor
                         lookRotation = Quaternion.LookRotation(localTargetDiff);
                     }
 
-                    // Keeps the current z component of the quaternion and takes only x, y and w
-                    // from the look rotation.
-                    transform.localRotation = new Quaternion(lookRotation.x, lookRotation.y, transform.localRotation.z, lookRotation.w);
+                    // Keeps the current roll (z Euler angle) and takes only pitch and yaw from the
+                    // look rotation.
+                    Vector3 lookEuler = lookRotation.eulerAngles;
+                    transform.localRotation = Quaternion.Euler(lookEuler.x, lookEuler.y, transform.localEulerAngles.z);
 
                     targetPos = new Vector3(lerpTarget.x, lerpTarget.y, lerpTarget.z);
 

@@ -655,10 +655,9 @@ namespace TelmeLor.Complementary {
                 // target while it still faces forward.
                 _tempRotationVector.z = transform.localPosition.z + offsetFromTarget;
                 _tempLookRotation = Quaternion.LookRotation(_tempRotationVector - transform.localPosition);
-                // Only the z component of the quaternion is carried over from the old rotation.
-                // This mixes raw quaternion parts, so the result is not a pure roll preserved.
-                _tempLookRotation.z = transform.localRotation.z;
-				transform.localRotation = _tempLookRotation;
+                // Keeps the current roll (z Euler angle) and takes only pitch and yaw from the
+                // look rotation.
+				transform.localRotation = Quaternion.Euler(_tempLookRotation.eulerAngles.x, _tempLookRotation.eulerAngles.y, transform.localEulerAngles.z);
 
                 _tempRotationVector.x = lerpTarget.x;
                 _tempRotationVector.y = lerpTarget.y;

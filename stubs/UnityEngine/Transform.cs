@@ -82,6 +82,7 @@ namespace UnityEngine
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } }
 
 		public Vector3 lossyScale
 		{

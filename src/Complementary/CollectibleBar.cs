@@ -349,7 +349,7 @@ namespace TelmeLor.Complementary
 			circle.TweenLocalPos(0.3f);
 			
 			circle.PunchAndFlashWhite(0.8f);
-			currentBrightIndex = dots.Count - 1;
+			currentBrightIndex = endBrightIndex;
 			RefreshBright();
 		}
 		
@@ -388,6 +388,14 @@ namespace TelmeLor.Complementary
 			circle.TweenLocalPos(0.3f);
 			
 			ResetLight(ratio);
+			endLightIndex = -1;
+			for (int i = 0; i < dots.Count; i++)
+			{
+				if (dots[i].transform.localPosition.x <= Mathf.Lerp(minX, maxX, lightRatio))
+				{
+					endLightIndex = i;
+				}
+			}
 		}
 
 		public void GainCollectible(float ratio)

@@ -79,6 +79,10 @@ namespace TelmeLor.Complementary {
 			if(gameObject != null) {
 				transform.localPosition = localPos;
 			}
+
+			if(haloTrans != null) {
+				haloTrans.localScale = haloScale;
+			}
 			
 			base.Cleanup();
 		}

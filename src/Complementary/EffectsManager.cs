@@ -60,6 +60,10 @@ namespace TelmeLor.Complementary
                 foreach (string name in names)
                 {
                     prefab = (GameObject)Resources.Load("Effects/" + name, typeof(GameObject));
+                    if (prefab == null)
+                    {
+                        continue;
+                    }
                     effect = prefab.GetComponent<EffectsBase>();
                     // Prefabs without an EffectsBase are not registered.
                     if (effect == null)

@@ -145,7 +145,7 @@ namespace TelmeLor.Complementary
 			foreach(var key in _reqCallBacksWithRef.Keys)
 			{
 				if(_reqCallBacksWithRef[key] != null)
-					_reqCallBacksWithRef[key](key.asset, key.asset.name);
+					_reqCallBacksWithRef[key](key.asset, key.asset != null ? key.asset.name : null);
 			}
 			
 			if(_finalCallback != null)

@@ -119,7 +119,7 @@ namespace TelmeLor.Complementary
 			
 			// Only the first fade-in after DoFadeIn or Start begins from 0; later sequences
 			// continue from the current maximum alpha.
-			if (FadeIn && !_initialFadeSequence)
+			if (FadeIn && !fadingOut && !_initialFadeSequence)
 			{
 				alphaValue = 0;
 				_initialFadeSequence = true;

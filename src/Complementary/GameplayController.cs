@@ -102,8 +102,10 @@ namespace TelmeLor.Complementary
         /// </summary>
         public virtual void Initialize(string chapterName, bool tutorialMode = false)
         {
-            if (!GameDataCenter.chapterDataStorage.TryGetData(chapterName, out _chapterData))
+            ChapterData chapterData;
+            if (!GameDataCenter.chapterDataStorage.TryGetData(chapterName, out chapterData))
                 return;
+            _chapterData = chapterData;
 
             isIntialized = false;
             hasMusicStarted = false;
@@ -646,8 +648,8 @@ namespace TelmeLor.Complementary
         }
 
         /// <summary>
-        /// The previous chapter name is captured before the lookup, because TryGetData writes
-        /// straight into _chapterData. resetGameElements later unloads that bank before the new
+        /// The previous chapter name is captured before the new chapter data is assigned to
+        /// _chapterData. resetGameElements later unloads that bank before the new
         /// chapter's audio is loaded.
         /// </summary>
         public virtual void SetChapter(string chapterName)
@@ -660,8 +662,10 @@ namespace TelmeLor.Complementary
 
             // When the chapter name is unknown, nothing else changes: no tunnel cleanup and no
             // level load.
-            if (!GameDataCenter.chapterDataStorage.TryGetData(chapterName, out _chapterData))
+            ChapterData chapterData;
+            if (!GameDataCenter.chapterDataStorage.TryGetData(chapterName, out chapterData))
                 return;
+            _chapterData = chapterData;
 
             SingletonMonoBase<TunnelGeneratorGame>.Instance.Cleanup();
 

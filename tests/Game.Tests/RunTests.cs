@@ -38,6 +38,11 @@ namespace Game.Tests
 				Assert.Equal(1f, ScoreManager.Instance.Multiplier);
 				Assert.Equal(3, StatusManager.Lives);
 				Assert.Equal("PlayerSystem(Clone)", ChallengeModeController.Instance.GetPlayerSystem().name);
+
+				// An unknown chapter name changes nothing.
+				ChallengeModeController.Instance.Initialize("NoSuchChapter");
+				ChallengeModeController.Instance.SetChapter("NoSuchChapter");
+				Assert.Equal("Water", ChallengeModeController.Instance.ChapterData.name);
 			}
 			finally
 			{

@@ -207,6 +207,8 @@ namespace TelmeLor.Complementary
                 // id.
                 _ownEntrantId = FB.UserId + "_" + FCFacebook.Instance.FirstName + "_" + FCFacebook.Instance.LastName;
                 _gotProfile = true;
+                if(_isOTGLoggedIn)
+                    PostAllScores();
             }
             else
             {
@@ -325,6 +327,11 @@ namespace TelmeLor.Complementary
             //Wait for profiles and login
             while(!_gotFriendList || !_gotProfile || !_isOTGLoggedIn)
             {
+                if((!_gotProfile && !_isFetchingProfile) || (!_gotFriendList && !_isFetchingFriendList))
+                {
+                    _isFetchCoroutineRunning = false;
+                    yield break;
+                }
                 yield return _waitForEndOfFrame;
             }
 

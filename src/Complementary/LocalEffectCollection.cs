@@ -112,8 +112,9 @@ namespace TelmeLor.Complementary
             effectObj.ChangeLayerRootAndChildren(LayerMask.NameToLayer(_name));
             
             // This line looks the object up in _parentRef, so it needs the parent entry recorded
-            // just above.
-            obj.position = _parentRef[obj].position + offsetPos;
+            // just above, and it is skipped for objects that had no parent.
+            if (_parentRef.ContainsKey(obj))
+                obj.position = _parentRef[obj].position + offsetPos;
 
             // Position is set first in world space, so reparenting here keeps the offset position
             // from the line above.

@@ -322,9 +322,12 @@ namespace TelmeLor.Complementary {
 						SectorGroupController groupController = groupControllerList.buffer[i];
 						if (!assignedRandomAngle) {
 							assignedRandomAngle = groupController.SetRandomAngle(isSnap, snapAngle, out randomAngle);
+							if (assignedRandomAngle) {
+								blueOrOrangeType = groupController.Type;
+							}
 						} else {
-							// blueOrOrangeType stays Green, so this branch only matches Green
-							// groups; other non-Green groups get the opposite angle.
+							// Groups of the first group's type get the same angle; other non-Green
+							// groups get the opposite angle.
 							if (groupController.Type == blueOrOrangeType) {
 								float diffAngle = groupController.SetDiffAngle(randomAngle);
 								if (Mathf.Abs(diffAngle) > Mathf.Abs(maxDiffAngle)) {

@@ -62,8 +62,8 @@ namespace TelmeLor.Complementary
 
         #region Functions
         /// <summary>
-        /// Guarded by a flag, so later calls do nothing. A later Cleanup sets sectorTexMaskArray to
-        /// null and this method never rebuilds it.
+        /// Guarded by a flag, so later calls do nothing. A later Cleanup replaces sectorTexMaskArray
+        /// with an empty array of the same size, since this method never rebuilds it.
         /// </summary>
         public void InitOnce()
         {
@@ -414,7 +414,7 @@ namespace TelmeLor.Complementary
             sectorTexGreen = null;
             sectorTexMask = null;
             sectorTexOrange = null;
-            sectorTexMaskArray = null;
+            sectorTexMaskArray = new Texture2D[totalSectorNum];
             // The references are cleared first so the textures and prefabs are no longer held when
             // unused assets are unloaded.
             Resources.UnloadUnusedAssets();

@@ -28,12 +28,12 @@ namespace TelmeLor.Complementary
 		public float GetRotateSpeed (float sign)
 		{
 			// Example with parent speed 30: UseParentSpeed and sign -1 give -30; AddToParentSpeed
-			// with rotateSpeed 10 and sign -1 gives 20; OverrideParentSpeed gives -10.
+			// with rotateSpeed 10 and sign -1 gives -40; OverrideParentSpeed gives -10.
 			switch (groupData.groupRotateOption) {
 			case GroupRotateOption.UseParentSpeed:
 				return obstacleController.RotateSpeed * sign;
 			case GroupRotateOption.AddToParentSpeed:
-				return obstacleController.RotateSpeed + sign * Mathf.Abs (groupData.rotateSpeed);
+				return sign * (obstacleController.RotateSpeed + Mathf.Abs (groupData.rotateSpeed));
 			case GroupRotateOption.OverrideParentSpeed:
 				return sign * Mathf.Abs (groupData.rotateSpeed);
 			// Any unlisted option leaves the group's sectors still.
@@ -66,7 +66,7 @@ namespace TelmeLor.Complementary
 		/// </summary>
 		public void RefreshRotationSpeed ()
 		{
-			currentSectorSpeed = GetRotateSpeed (Mathf.Sign (groupData.rotateSpeed));
+			currentSectorSpeed = GetRotateSpeed (currentSectorSpeed != 0 ? Mathf.Sign (currentSectorSpeed) : Mathf.Sign (groupData.rotateSpeed));
 			for (int i = 0; i < sectorControllerList.count; i++) {
 				sectorControllerList.buffer [i].SetRotateSpeed (currentSectorSpeed);
 			}

@@ -90,6 +90,12 @@ namespace Game.Tests
 			Assert.True(result.hasObstacleResult);
 			Assert.False(result.isObstacleSuccess);
 
+			// A group that adds its speed to the obstacle's 30 turns the way its sign says, so a sector at a limit turns back.
+			SectorGroupController group = new SectorGroupController();
+			group.Init(new GroupData { groupRotateOption = GroupRotateOption.AddToParentSpeed, rotateSpeed = -10f }, passed);
+			Assert.Equal(-40f, group.GetRotateSpeed(-1f));
+			Assert.Equal(40f, group.GetRotateSpeed(1f));
+
 			passed.Recycle();
 			hit.Recycle();
 			RecycleManager.DestroyPool("ObstaclePrefab");

@@ -532,7 +532,7 @@ namespace TelmeLor.Complementary {
                 if (!_doRandomStage) {
                     _currentStageIndex = _currentStageIndex % this._stages.count;
                 } else { // randomly generate a new stage here
-                    _currentStageIndex = MathUtil.GetRandomIndex(this._stageProbs);
+                    _currentStageIndex = MathUtil.GetRandomIndex(this._stageProbs) % this._stages.count;
                 }
             } else { // non-challenge modes
                 PhaseDataBlock phase = _chapterData.phases[StatusManager.Phase];

@@ -235,8 +235,8 @@ namespace TelmeLor.Complementary
 		}
 
 		/// <summary>
-		/// loadID is taken from the prefab's name, not from the loadID field. A piece saved with no
-		/// prefab loaded therefore loses its loadID.
+		/// loadID is taken from the prefab's name when a prefab is loaded, and from the loadID
+		/// field otherwise.
 		/// </summary>
 		public TelmeLor.Framework.JSONNode DataToJsonNode()
 		{
@@ -250,6 +250,8 @@ namespace TelmeLor.Complementary
 
 			if (this.prefab != null)
 				jsonClass["loadID"] = this.prefab.name;
+			else if (!string.IsNullOrEmpty(this.loadID))
+				jsonClass["loadID"] = this.loadID;
 
 			jsonClass["initialRotation"].AsFloat = this.initialRotation;
 

@@ -221,19 +221,19 @@ namespace TelmeLor.Complementary
 			}
 
 			data.TypeOfDragon = TypeOfDragon;
-			// These prefab and fog members are assigned by reference, not cloned, so the copy and
-			// the source share them and editing one edits both.
-			data.OpenSpace =  OpenSpace;
+			// These prefab and fog members are cloned, so the copy and the source can be edited
+			// independently.
+			data.OpenSpace =  OpenSpace.Clone() as TunnelPrefabData;
 
-			data.GeneralLights = GeneralLights;
-			data.CookieLights = CookieLights;
+			data.GeneralLights = GeneralLights.Clone() as TunnelPrefabData;
+			data.CookieLights = CookieLights.Clone() as TunnelPrefabData;
 
 
-			data.GeneralParticles = GeneralParticles;
+			data.GeneralParticles = GeneralParticles.Clone() as TunnelPrefabData;
 
-			data.StoryTunnelFog = StoryTunnelFog;
-			data.LoopableTunnelFog = LoopableTunnelFog;
-			data.DragonTunnelFog = DragonTunnelFog;
+			data.StoryTunnelFog = StoryTunnelFog.Clone() as TunnelFogData;
+			data.LoopableTunnelFog = LoopableTunnelFog.Clone() as TunnelFogData;
+			data.DragonTunnelFog = DragonTunnelFog.Clone() as TunnelFogData;
 
 			data.BloomIntensity = BloomIntensity;
 			data.BloomThreshold = BloomThreshold;
@@ -250,13 +250,13 @@ namespace TelmeLor.Complementary
 			data.useGameplayTriggers = useGameplayTriggers;
 			data.useFogTriggers = useFogTriggers;
 
-			data.SkyBoxPrefab = SkyBoxPrefab;
+			data.SkyBoxPrefab = SkyBoxPrefab.Clone() as TunnelPrefabData;
 
-			data.OpenSpaceStub = OpenSpaceStub;
+			data.OpenSpaceStub = OpenSpaceStub.Clone() as TunnelPrefabData;
 
 			data.initialOpenSpaceRender = initialOpenSpaceRender;
 			
-			data.TunnelVignette = TunnelVignette;
+			data.TunnelVignette = TunnelVignette.Clone() as TunnelPrefabData;
 			return data;
 		}
 	}

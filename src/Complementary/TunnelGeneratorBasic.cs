@@ -356,7 +356,7 @@ namespace TelmeLor.Complementary
 
 			Vector3 MaxStartPos = StartPosition;
 			
-			if (_data.StartLoopableTunnel != null)
+			if (_data.StartLoopableTunnel != null && _data.StartLoopableTunnel.prefab != null)
 			{
 				_lastCreatedPrefab = (GameObject)Instantiate(_data.StartLoopableTunnel.prefab, StartPos, 
 					_data.StartLoopableTunnel.prefab.transform.rotation);
@@ -404,7 +404,7 @@ namespace TelmeLor.Complementary
 					                            _data.LoopableLayers[i].StartPrefab.initialRotation, _data.LoopableLayers[i].StartPrefab.localOffset);
 				}
 
-				for (int j = 0; j < numberToLoop; j++)
+				for (int j = 0; j < numberToLoop && _data.LoopableLayers[i].AllLists.Count > 0; j++)
 				{
 					// Picks a random piece from the list at index createdPrefab, which cycles
 					// through AllLists, so lists take turns (0,1,2,0,... for three lists).
@@ -449,7 +449,7 @@ namespace TelmeLor.Complementary
 				}
 			}
 			
-			if (_data.EndLoopableTunnel != null)
+			if (_data.EndLoopableTunnel != null && _data.EndLoopableTunnel.prefab != null)
 			{
 				// The end tunnel goes at the farthest z reached by any layer, not where the last
 				// layer stopped.
@@ -570,6 +570,10 @@ namespace TelmeLor.Complementary
 				if (_data.DragonLayers[i].LimitedLoop)
 				{
 					numberToLoop = (int)(_data.DragonLayers[i].SecondsToRepeatFor);
+				}
+				else
+				{
+					numberToLoop = _data.PreviewNumber;
 				}
 				
 				if (_data.DragonLayers[i].StartPrefab.prefab != null) 

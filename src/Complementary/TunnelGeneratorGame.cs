@@ -161,9 +161,10 @@ namespace TelmeLor.Complementary
             }
             else
             {
-                // _startPosition is not updated on this path, so it keeps its previous value until
-                // generateStorySection overwrites it.
+                // _startPosition begins at the previous tunnel's end until generateStorySection
+                // overwrites it.
                 _absStartPosition = _finalPosition;
+                _startPosition = _absStartPosition;
                 _storyEndPosition = _finalPosition;
             }
 

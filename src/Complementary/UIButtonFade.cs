@@ -177,9 +177,9 @@ namespace TelmeLor.Complementary
 				} else {
 					if (supportInactiveFocus) {
 						if (isFocus) {
-							// An inactive but focused button grows to twice normalScale, for
-							// example (1,1,1) becoming (2,2,2).
-							tweenScale.Tween (normalScale * 2.0f, time, TweenType.QuadOut);
+							// An inactive but focused button grows to focusScale, the same as
+							// an enabled focused button.
+							tweenScale.Tween (focusScale, time, TweenType.QuadOut);
 						} else if (!isFocus) {
 							tweenScale.Tween (normalScale, time, TweenType.QuadOut);
 						}

@@ -90,6 +90,7 @@ namespace TelmeLor.Complementary
 		public void Play(System.Action callback)
 		{
 			this.callback = callback;
+			index = 0;
 			fadeTimer.StartChain(chainType, true, null, chainParams);
 		}
 		

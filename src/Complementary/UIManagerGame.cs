@@ -217,10 +217,11 @@ namespace TelmeLor.Complementary
 				}
 				if (finishCallback != null)
 				{
-					// The callback runs before the field is cleared. A new LoadUI inside the
-					// callback has its own callback cleared right after.
-					finishCallback();
+					// The field is cleared before the callback runs, so a new LoadUI inside the
+					// callback keeps its own callback.
+					Action callback = finishCallback;
 					finishCallback = null;
+					callback();
 				}
 			}
 		}

@@ -115,10 +115,10 @@ namespace TelmeLor.Complementary
             {
                 string unlockText = LocalizationManager.GetText(chapterData.displayName);
                 // Splits on the first ASCII or full-width space only; a display name with no space
-                // leaves split with one element and split[1] throws.
+                // leaves split with one element and the right label empty.
                 string[] split = unlockText.Split(new char[] { ' ', '　' }, 2);
                 unlockTextLeft.text = split[0];
-                unlockTextRight.text = split[1];
+                unlockTextRight.text = split.Length > 1 ? split[1] : string.Empty;
 
                 // The next-level hint only shows while the target chapter is still locked and this
                 // round did not unlock it.

@@ -310,7 +310,8 @@ namespace TelmeLor.Complementary
 			}
 			else
 			{
-				mixMat.SetTexture("_FromTex", currentBackgroundRendTex);
+				Graphics.Blit(currentBackgroundRendTex, rendTex);
+				mixMat.SetTexture("_FromTex", rendTex);
 				mixMat.SetFloat("_Ratio", ratio);
 				Graphics.Blit(currentBackgroundFrameTex, currentBackgroundRendTex, mixMat);
 			}

@@ -372,6 +372,13 @@ namespace TelmeLor.Complementary
                             currentPointer -= (lineInfo.titleSize * lineInfo.endSpace);
 
                             creditNameIndex++;
+
+                            if (creditNameIndex > current.textNames.Length)
+                            {
+                                creditListIndex++;
+
+                                creditNameIndex = 0;
+                            }
                         }
                         else if (creditNameIndex <= current.textNames.Length)
                         {

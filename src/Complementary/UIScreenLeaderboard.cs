@@ -225,6 +225,8 @@ namespace TelmeLor.Complementary
 
 		void OnErrorMessageReturn()
 		{
+			_isShowingErrorMessage = false;
+
 			isControlActive = true;
 
 			for (int i = 0; i < uiWidgetList.Count; i++)

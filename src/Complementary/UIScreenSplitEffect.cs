@@ -115,6 +115,7 @@ namespace TelmeLor.Complementary
             blueParticle.Stop();
             orangeParticle.Stop();
             effectTimer.Reset();
+            isInAttachMode = false;
         }
 
         /// <summary>

@@ -68,10 +68,10 @@ namespace TelmeLor.Complementary
                     curve.nodes.Add(node);
                 }
 
-                // An extra node closes the loop; it uses world position while the other nodes use
-                // local positions, so it only lines up if the two spaces match here.
+                // An extra node closes the loop; its position is taken into the widgets' parent
+                // space so it matches the local positions of the other nodes.
                 var node2 = new BezierCurveNode3D();
-                node2.position = extraPoint.position;
+                node2.position = widgets[0].transform.parent.InverseTransformPoint(extraPoint.position);
                 node2.up = Vector3.forward;
                 node2.arcStep = 0.1f;
                 curve.nodes.Add(node2);

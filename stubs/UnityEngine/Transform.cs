@@ -109,6 +109,11 @@ namespace UnityEngine
 			return TransformPoint(new Vector3(x, y, z));
 		}
 
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			return worldToLocalMatrix.MultiplyPoint3x4(p);
+		}
+
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
 		{
 			position += relativeTo == Space.Self ? rotation * translation : translation;

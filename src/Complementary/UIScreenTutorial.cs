@@ -125,6 +125,7 @@ namespace TelmeLor.Complementary
         {
             _prefAlphaController.gameObject.SetActive(true);
             _prefAlphaController.Tween(1, 1f, TweenType.Linear);
+            _tutorialSceneObj = _prefAlphaController.gameObject;
             Transform marker = getMarkerTransform(position);
 
             if (marker == null)

@@ -205,7 +205,7 @@ namespace TelmeLor.Complementary
 			{
 				SetFocus(true);
 				
-				if(isExclusiveFocus)
+				if(isExclusiveFocus && eventListener != null)
 				{
 					eventListener.SendMessage(widgetSetFocusMethod, this, SendMessageOptions.DontRequireReceiver);
 				}

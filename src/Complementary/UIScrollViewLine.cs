@@ -129,8 +129,8 @@ namespace TelmeLor.Complementary
 		protected float GetRatio()
 		{
 			// When all lines fit, the ratio is 0; with equal counts the division below would be by
-			// zero, which gives NaN and clamps to 0.
-			if(TotalCount < displayCount)
+			// zero, so equal counts also return 0 here.
+			if(TotalCount <= displayCount)
 			{
 				return 0;
 			}

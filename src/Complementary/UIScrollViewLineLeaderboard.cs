@@ -73,6 +73,11 @@ namespace TelmeLor.Complementary
 			// no bar, row 1 a bar, and so on.
 			InitLines();
 
+			if (focusIndex > totalCount - displayCount)
+			{
+				focusIndex = totalCount - displayCount;
+			}
+
 			if (focusIndex < 0)
 			{
 				focusIndex = 0;

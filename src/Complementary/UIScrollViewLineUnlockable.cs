@@ -170,16 +170,16 @@ namespace TelmeLor.Complementary
                 // s), so they clear before the incoming ones settle.
                 if (i < TopLineIndex || i >= TopLineIndex + displayCount)
                 {
-                    for (int j = 0; j < chapterNames.Length; ++j)
+                    for (int j = 0; j < unlockableNumPerChapter; ++j)
                     {
-                        buttons[j][i].TweenOut(GetLineLocalPos(i, buttons[j][i].posOffset), isInitUpdate ? 0f : updateLineTime * 0.4f);
+                        buttons[i][j].TweenOut(GetLineLocalPos(i, buttons[i][j].posOffset), isInitUpdate ? 0f : updateLineTime * 0.4f);
                     }
                 }
                 else
                 {
-                    for (int j = 0; j < chapterNames.Length; ++j)
+                    for (int j = 0; j < unlockableNumPerChapter; ++j)
                     {
-                        buttons[j][i].TweenIn(GetLineLocalPos(i, buttons[j][i].posOffset), isInitUpdate ? 0f : updateLineTime);
+                        buttons[i][j].TweenIn(GetLineLocalPos(i, buttons[i][j].posOffset), isInitUpdate ? 0f : updateLineTime);
                     }
                 }
             }

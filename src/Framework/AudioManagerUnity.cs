@@ -94,7 +94,7 @@ namespace TelmeLor.Framework {
         }
         public void FadeClip(int id, float fadeTime, float startVol = 0, float endVol = 1) {
             if (_audioSourcePool.ContainsKey(id) && _audioSourcePool[id] != null) {
-
+                CancelFade(id);
                 _audioSourcePool[id].volume = startVol;
 
                 AudioFadeBlock fadeBlock = new AudioFadeBlock();
@@ -108,6 +108,7 @@ namespace TelmeLor.Framework {
         /// </summary>
         public void FadeOutClip(int id, float fadeTime, float endVol = 0) {
             if (_audioSourcePool.ContainsKey(id) && _audioSourcePool[id] != null) {
+                CancelFade(id);
                 AudioFadeBlock fadeBlock = new AudioFadeBlock();
                 _audioFadePool[id] = fadeBlock;
                 fadeBlock.RequestFade(id, _audioSourcePool[id], endVol, fadeTime, FadeOutCallback);
@@ -116,13 +117,28 @@ namespace TelmeLor.Framework {
 
         void FadeInCallback(AudioFadeBlock fadeBlock) {
             fadeBlock.Release();
-            _audioFadePool.Remove(fadeBlock.id);
+            if (IsCurrentFade(fadeBlock))
+                _audioFadePool.Remove(fadeBlock.id);
         }
         void FadeOutCallback(AudioFadeBlock fadeBlock) {
             fadeBlock.Release();
+            if (!IsCurrentFade(fadeBlock)) return;
             _audioFadePool.Remove(fadeBlock.id);
 
             StopClip(fadeBlock.id);
+        }
+
+        bool IsCurrentFade(AudioFadeBlock fadeBlock) {
+            AudioFadeBlock current;
+            return _audioFadePool.TryGetValue(fadeBlock.id, out current) && current == fadeBlock;
+        }
+
+        void CancelFade(int id) {
+            AudioFadeBlock oldBlock;
+            if (_audioFadePool.TryGetValue(id, out oldBlock)) {
+                _audioFadePool.Remove(id);
+                oldBlock.Release();
+            }
         }
     #endregion
         IEnumerator InvokeWhenDone(int id) {
@@ -133,6 +149,7 @@ namespace TelmeLor.Framework {
             while (source != null && source.isPlaying)
                 yield return null;
 
+            CancelFade(id);
             RecycleID(id);
         }
 

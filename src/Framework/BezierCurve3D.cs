@@ -436,6 +436,11 @@ namespace TelmeLor.Framework
                         newCurve.tail.OnChangeNext(nextNode);
                         nextNode.OnChangePrev(newCurve.tail);
                     }
+                    if (isLoop)
+                    {
+                        tail.OnChangeNext(head);
+                        head.OnChangePrev(tail);
+                    }
                 }
 
                 ///新しい曲線のノードを追加
@@ -1071,6 +1076,12 @@ namespace TelmeLor.Framework
             // Wraps around on a loop, e.g. 6 nodes, start 4, length 3 gives nodes 4,5,0. The
             // result stays a loop if this curve is one.
             newCurve.nodes.RemoveRange(length, newCurve.nodes.Count - length);
+            if (newCurve.isLoop && newCurve.tail != null)
+            {
+                /// ループ情報のみ戻す
+                newCurve.tail.OnChangeNext(newCurve.head, true);
+                newCurve.head.OnChangePrev(newCurve.tail);
+            }
             newCurve.CalculateLength();
             return newCurve;
         }

@@ -346,6 +346,11 @@ public class BrokenLine2D : IFCJSONable, ICloneable, ICopyable<BrokenLine2D>
 				newLine.tail.OnChangeNext(next);
 				next.OnChangePrev(newLine.tail);
 			}
+			if(isLoop)
+			{
+				tail.OnChangeNext(head);
+				head.OnChangePrev(tail);
+			}
 		}
 
 		// Chaining above used the old head and tail, so it must happen before the range is
@@ -822,6 +827,11 @@ public class BrokenLine2D : IFCJSONable, ICloneable, ICopyable<BrokenLine2D>
 		
 		// Cut off the rest
 		newLine.nodes.RemoveRange(length,newLine.nodes.count-length);
+		if((newLine.isLoop) && (newLine.tail != null) && (newLine.head != null))
+		{
+			newLine.tail.OnChangeNext(newLine.head);
+			newLine.head.OnChangePrev(newLine.tail);
+		}
 		
 		return newLine;
 	}

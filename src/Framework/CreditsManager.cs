@@ -22,10 +22,10 @@ namespace TelmeLor.Framework {
 
 				for (int i = 0; i < creditsData.Length; i++) {
 					
-					int value;
+					int value = 0;
 					// Each row needs at least four columns. Rows whose second column is not an
 					// integer are skipped.
-					bool success = int.TryParse(creditsData[i][1], out value);
+					bool success = creditsData[i].Length >= 4 && int.TryParse(creditsData[i][1], out value);
 
 					if (success) {
 

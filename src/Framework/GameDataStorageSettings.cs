@@ -180,7 +180,7 @@ namespace TelmeLor.Framework
 			
 			foreach(GameDataStorageBase eachStorage in registerList)
 			{
-				// A storage whose distributed files fail to load is skipped and is not added to
+				// A storage whose distributed files fail to load is skipped and is added to
 				// the failed list.
 				if(eachStorage.LoadFromDistributedFiles())
 				{
@@ -188,6 +188,10 @@ namespace TelmeLor.Framework
 					{
 						failedList.Add(eachStorage.Name);
 					}
+				}
+				else
+				{
+					failedList.Add(eachStorage.Name);
 				}
 			}
 			

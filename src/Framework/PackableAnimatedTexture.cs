@@ -115,6 +115,7 @@ namespace TelmeLor.Framework
 			currentAnim.currentFrame = currentAnim.selectedStartFrame;
 			
 			animationTimer.StartInfinite (currentAnim.timePerFrame, null, null, AnimationIntervalFunc, null);
+			isPlaying = true;
 		}
 
 		private void Stop (AtlasAnimation anim)
@@ -159,6 +160,7 @@ namespace TelmeLor.Framework
 				currentAnim.isPlaying = false;
 				currentAnim = nextAnim;
 				currentAnim.currentFrame = currentAnim.selectedStartFrame;
+				animationTimer.StartInfinite (currentAnim.timePerFrame, null, null, AnimationIntervalFunc, null);
 				animationTimer.Pause(false);
 			} else if (currentAnim.loop) {
 				currentAnim.currentFrame = currentAnim.selectedStartFrame;
@@ -166,6 +168,7 @@ namespace TelmeLor.Framework
 			} else {
 				animationTimer.Reset();
 				currentAnim.isPlaying = false;
+				isPlaying = false;
 			}
 		}
 

@@ -160,12 +160,12 @@ public class TouchInputManager
         #region IComparable implementation
 
         /// <summary>
-        /// Cameras are sorted by ascending depth. Collision listeners are therefore collected from
-        /// the lowest-depth camera first.
+        /// Cameras are sorted by descending depth. Collision listeners are therefore collected from
+        /// the highest-depth camera first.
         /// </summary>
         public int CompareTo (CameraTouchObjectBlock<T,U> other)
         {
-            return this.camera.depth.CompareTo(other.camera.depth);
+            return other.camera.depth.CompareTo(this.camera.depth);
         }
 
         #endregion
@@ -243,9 +243,10 @@ public class TouchInputManager
             // The point is converted with ToVector3() and no depth argument, so the ray starts at
             // the camera's screen-point origin.
             Ray ray = this.camera.ScreenPointToRay(((Vector2)point).ToVector3());
-            // Physics.RaycastAll does not return hits in any guaranteed order. Which collider's
-            // consume flag stops the loop therefore follows the order of the returned array.
+            // Physics.RaycastAll does not return hits in any guaranteed order, so the hits are
+            // sorted nearest first before any collider's consume flag can stop the loop.
             RaycastHit[] hitArray = Physics.RaycastAll(ray, maxRange);
+            Array.Sort(hitArray, (a, b) => a.distance.CompareTo(b.distance));
 
             ColliderTouchObjectBlock3D cb;
             for (int j = 0; j < hitArray.Length; j ++)

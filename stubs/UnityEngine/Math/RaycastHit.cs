@@ -1,8 +1,9 @@
-// Stand-in for the Unity engine's RaycastHit: plain data; the game reads only collider.
+// Stand-in for the Unity engine's RaycastHit: plain data; the game reads collider and distance.
 namespace UnityEngine
 {
 	public struct RaycastHit
 	{
 		public Collider collider;
+		public float distance;
 	}
 }

@@ -102,6 +102,7 @@ namespace TelmeLor.Framework
 					_matFadeList[i].start = outTarget;
 					_matFadeList[i].target = inTarget;
 				}
+				isToggleActive = false;
 				tweenType = defaultTweenInType;
 				tweenEndCallback = endCallback;
 				// Snap to outTarget first so the first frame does not jump from whatever alpha was

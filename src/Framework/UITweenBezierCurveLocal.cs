@@ -38,10 +38,9 @@ namespace TelmeLor.Framework
 				firstNode.position = _mTrans.localPosition;
 				if (useRotation)
 				{
-					// Uses the world-space forward and up as tangents while positions are local,
-					// so they match only when the parent is unrotated.
-					firstNode.outTangent = _mTrans.forward;
-					firstNode.up = _mTrans.up;
+					// Uses the local-space forward and up as tangents, matching the local positions.
+					firstNode.outTangent = _mTrans.localRotation * Vector3.forward;
+					firstNode.up = _mTrans.localRotation * Vector3.up;
 				}
 				else
 				{
@@ -69,7 +68,7 @@ namespace TelmeLor.Framework
 			_mTrans.localPosition = pointData.position;
 			if (useRotation)
 			{
-				_mTrans.rotation = Quaternion.LookRotation(pointData.tangent, pointData.up);
+				_mTrans.localRotation = Quaternion.LookRotation(pointData.tangent, pointData.up);
 			}
 			base.OnTimerUpdate (timer);
 		}
@@ -89,7 +88,7 @@ namespace TelmeLor.Framework
 			_mTrans.localPosition = endNode.position;
 			if (useRotation)
 			{
-				_mTrans.rotation = Quaternion.LookRotation(endNode.outTangent, endNode.up);
+				_mTrans.localRotation = Quaternion.LookRotation(endNode.outTangent, endNode.up);
 			}
 			base.OnTimerFinish (timer);
 		}

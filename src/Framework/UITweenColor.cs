@@ -75,7 +75,7 @@ namespace TelmeLor.Framework
 				for (int i = 0; i < _matList.Count; ++i)
 				{
 					//获得当前状态Color源
-					_matFadeList[i].start = _matList[i].color;
+					_matFadeList[i].start = _matList[i].HasProperty("_Color") ? _matList[i].GetColor("_Color") : _matList[i].GetColor("_TintColor");
 					_matFadeList[i].target = outTarget;
 				}
 				tweenType = defaultTweenOutType;

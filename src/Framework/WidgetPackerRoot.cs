@@ -115,7 +115,10 @@ namespace TelmeLor.Framework
 		void OnDestroy ()
 		{
 			if (dc != null) {
-				GameObject.Destroy (dc.gameObject);
+				if (Application.isPlaying)
+					GameObject.Destroy (dc.gameObject);
+				else
+					GameObject.DestroyImmediate (dc.gameObject);
 			}
 		}
 		

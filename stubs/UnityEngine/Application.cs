@@ -13,6 +13,7 @@ namespace UnityEngine
 		static string _persistentDataPath = Path.Combine(Path.GetTempPath(), "game-data");
 
 		public static int targetFrameRate = -1;
+		public static bool isPlaying { get { return true; } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 
 		public static string persistentDataPath

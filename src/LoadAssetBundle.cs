@@ -72,11 +72,11 @@ namespace TelmeLor
 			}
 			
 			
-			// Waits one frame, then Unload(true) also frees every object loaded from the bundle,
-			// not only the bundle.
+			// Waits one frame, then Unload(false) frees only the bundle, keeping the objects
+			// loaded from it.
 			yield return null;
 			
-			ab.Unload(true);
+			ab.Unload(false);
 			
 			DebugConsole.Log("Loading AssetBundle completed!" + objs.Length);
 			

@@ -57,11 +57,18 @@ public class SkinnedMeshCombiner : MonoBehaviour
                 bones.Add(t);
             }
 
-            // Only renderers with a main texture add an atlas entry, while every renderer adds a
-            // mesh. The rects index k assumes one texture per mesh.
+            // Every renderer adds one atlas entry and one mesh; a renderer without a main texture
+            // adds a plain white one. The rects index k assumes one texture per mesh.
             if (smr.material.mainTexture != null)
             {
                 textures.Add(smr.renderer.material.mainTexture as Texture2D);
+            }
+            else
+            {
+                Texture2D blank = new Texture2D(1, 1);
+                blank.SetPixel(0, 0, Color.white);
+                blank.Apply();
+                textures.Add(blank);
             }
 
             CombineInstance ci = new CombineInstance();
@@ -69,7 +76,7 @@ public class SkinnedMeshCombiner : MonoBehaviour
             // The array is sized by the submesh total but filled per renderer, one vertex count
             // each, indexed by i.
             subIndexAry[i] = ci.mesh.vertexCount;
-            ci.transform = smr.transform.localToWorldMatrix;
+            ci.transform = transform.worldToLocalMatrix * smr.transform.localToWorldMatrix;
             combineInstances.Add(ci);
 
             // The source object is destroyed at the end of the frame, so its sharedMesh and bones
@@ -83,7 +90,7 @@ public class SkinnedMeshCombiner : MonoBehaviour
         {
             // Bind poses are built in the same order as bones, so index j matches the bone
             // weights.
-            list.Add(bones[j].worldToLocalMatrix * transform.worldToLocalMatrix);
+            list.Add(bones[j].worldToLocalMatrix * transform.localToWorldMatrix);
         }
 
         //监听骨骼动画的角色，使用 SkinnedMeshRenderer

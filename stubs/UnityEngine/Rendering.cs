@@ -381,6 +381,14 @@ namespace UnityEngine
 			}
 			return rects;
 		}
+
+		public void SetPixel(int x, int y, Color color)
+		{
+		}
+
+		public void Apply()
+		{
+		}
 	}
 
 	public class Cubemap : Texture

@@ -18,9 +18,8 @@ namespace TelmeLor.Complementary
         private const string sectorTexMaskId = "sectorTexMask";
 
         /// <summary>
-        /// Number of mask variants in the final chapter. LoadTextureArray loops to a literal 8 and
-        /// SetTexture reads only one trailing digit as the index, so this cannot go above 10
-        /// without changing both.
+        /// Number of mask variants in the final chapter. SetTexture reads only one trailing digit as
+        /// the index, so this cannot go above 10 without changing it.
         /// </summary>
         private const int totalSectorNum = 8;
 
@@ -297,7 +296,7 @@ namespace TelmeLor.Complementary
         /// </summary>
         public void LoadTextureArray(string chapterName, string resourceID, Texture2D[] texArray, FCRequestHolder holder, bool forceResourceLoad = false)
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < totalSectorNum; i++)
             {
                 if (!ResourceManager.Instance.useAssetBundle || forceResourceLoad)
                 {

@@ -657,7 +657,8 @@ namespace TelmeLor.Complementary {
                 _tempLookRotation = Quaternion.LookRotation(_tempRotationVector - transform.localPosition);
                 // Keeps the current roll (z Euler angle) and takes only pitch and yaw from the
                 // look rotation.
-				transform.localRotation = Quaternion.Euler(_tempLookRotation.eulerAngles.x, _tempLookRotation.eulerAngles.y, transform.localEulerAngles.z);
+                Vector3 lookEuler = _tempLookRotation.eulerAngles;
+				transform.localRotation = Quaternion.Euler(lookEuler.x, lookEuler.y, transform.localEulerAngles.z);
 
                 _tempRotationVector.x = lerpTarget.x;
                 _tempRotationVector.y = lerpTarget.y;

@@ -241,8 +241,8 @@ namespace TelmeLor.Complementary
 			if (!isInitOnceDone) {
 				GameDataCenter.InitOnce ();
 
-				// Without stored "GeneralData" a fresh config is used; its empty linkage makes
-				// Initialize throw at the Level1 tint lookup.
+				// Without stored "GeneralData" a fresh config is used; its empty linkage gives
+				// every model level the default white tint.
 				localScoreConfigData = GameDataCenter.miscDataStorage.TryGetData ("GeneralData", out _miscDataRef) ? _miscDataRef.ScoreData : new ScoreConfigData ();
 				initializeGameCoefficients ();
 
@@ -276,8 +276,7 @@ namespace TelmeLor.Complementary
 				// In time-based mode the score is driven by timer ticks, not by obstacles.
 				_comboTimer.StartInfinite (null, updateTimeBased, null, null);
 			}
-			// The linkage must hold a Level1 entry, or this lookup throws.
-			Shader.SetGlobalColor ("_TinterColor", localScoreConfigData.MultiplerModelLevelLinkage [PlayerController.ModelLevels.Level1].TintColor);
+			Shader.SetGlobalColor ("_TinterColor", GetTintColor (PlayerController.ModelLevels.Level1));
 		}
 
 		public bool IsLayerBased ()
@@ -383,7 +382,8 @@ namespace TelmeLor.Complementary
 
 		public Color GetTintColor (PlayerController.ModelLevels birdModel)
 		{
-			return localScoreConfigData.MultiplerModelLevelLinkage [birdModel].TintColor;
+			StageTintHolder tint;
+			return localScoreConfigData.MultiplerModelLevelLinkage.TryGetValue (birdModel, out tint) ? tint.TintColor : Color.white;
 		}
 
 		private void updateScore ()

@@ -1572,10 +1572,9 @@ namespace TelmeLor.Complementary
         {
             if (_doDrawDistance)
             {
-                // The curve value scales the target distance and adds it to the starting plane.
-                // With a start of 500, a target of 200 and a curve at 1, the far plane becomes
-                // 700.
-                _artCameraRef.farClipPlane = _startDrawDistance +  _curveTarget.Evaluate(obj.Rate) * _artCameraDrawDistanceTarget;
+                // The curve value moves the far plane from the starting plane towards the target:
+                // with a start of 500, a target of 200 and a curve at 1, it becomes 200.
+                _artCameraRef.farClipPlane = _startDrawDistance +  _curveTarget.Evaluate(obj.Rate) * (_artCameraDrawDistanceTarget - _startDrawDistance);
             }
         }
         private void finishLerpToTargetArtCameraDD(GeneralTimer obj)

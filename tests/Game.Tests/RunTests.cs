@@ -143,6 +143,45 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void WithoutStoredGeneralDataAScoreStartsWithTheWhiteTint()
+		{
+			Engine.Boot();
+			MiscData general = GameDataCenter.miscDataStorage.Remove("GeneralData");
+			try
+			{
+				// A second ScoreManager runs its InitOnce on the storage as it now stands, then removes itself.
+				ScoreManager score = new GameObject("ScoreManager").AddComponent<ScoreManager>();
+				score.Initialize(GameDataCenter.chapterDataStorage["Water"]);
+				Assert.Equal(Color.white, score.GetTintColor(PlayerController.ModelLevels.Level1));
+			}
+			finally
+			{
+				GameDataCenter.miscDataStorage.Add(general);
+			}
+		}
+
+		[Fact]
+		public void ADrawDistanceTriggerMovesTheFarPlaneToItsTarget()
+		{
+			FieldInfo cameraField = typeof(TunnelGeneratorGame).GetField("_artCameraRef", BindingFlags.NonPublic | BindingFlags.Instance);
+			object cameraBefore = cameraField.GetValue(TunnelGeneratorGame.Instance);
+			Camera camera = new GameObject("ArtCamera").AddComponent<Camera>();
+			camera.farClipPlane = 500f;
+			cameraField.SetValue(TunnelGeneratorGame.Instance, camera);
+			try
+			{
+				TunnelGeneratorGame.Instance.SetTargetArtCameraDD(200f, 0.5f, new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
+				Engine.Frames(60);
+				Assert.Equal(200f, camera.farClipPlane, 0);
+			}
+			finally
+			{
+				cameraField.SetValue(TunnelGeneratorGame.Instance, cameraBefore);
+				Object.Destroy(camera.gameObject);
+			}
+		}
+
 		static void Pass(int count)
 		{
 			for (int i = 0; i < count; i++)

@@ -29,9 +29,9 @@ namespace TelmeLor.Complementary
 		public override void Init()
 		{
             textureFade.Init();
-            // Runs before base.Init resets focusIndex to 0, so it uses the focus from before.
-            textureFade.Set(backgroundTexs[focusIndex]);
 			base.Init();
+            // Runs after base.Init resets focusIndex to 0, so the background matches the focus.
+            textureFade.Set(backgroundTexs[focusIndex]);
 		}
 
         public override void Cleanup()

@@ -114,6 +114,26 @@ namespace Game.Tests
 			Time.timeScale = timeScale;
 		}
 
+		[Fact]
+		public void ATabScreenShownAgainStartsOnTheFirstTabWithItsBackground()
+		{
+			GameObject go = new GameObject("TabScreen");
+			go.SetActive(false);
+			UIScreenTabBackgroundFade screen = go.AddComponent<UIScreenTabBackgroundFade>();
+			screen.backgroundRend = go.AddComponent<MeshRenderer>();
+			screen.backgroundRend.material = new Material(Shader.Find("Mix"));
+			screen.backgroundTexs = new[] { new Texture2D(4, 4), new Texture2D(4, 4) };
+			go.SetActive(true);
+			screen.Init();
+			screen.InitSetFocusIndex(1);
+			screen.Cleanup();
+
+			screen.Init();
+			Assert.Same(screen.backgroundTexs[0], screen.backgroundRend.material.GetTexture("_FromTex"));
+			screen.Cleanup();
+			UnityEngine.Object.Destroy(go);
+		}
+
 		/// <summary>
 		/// Plays the platform: SystemNotificationCenter's Init and Update are empty, and C# lets only the declaring class
 		/// raise its events, so the handler MainController subscribed at start-up is reached through the event's field.

@@ -1,9 +1,11 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using TelmeLor.Complementary;
 using TelmeLor.Framework.Networking;
@@ -82,6 +84,33 @@ namespace Game.Tests
 				silent.Stop();
 				LeaderboardManager.Instance.OnError = onError;
 				FB.Logout();
+			}
+		}
+
+		[Fact]
+		public void APostSendsAnAccentedBodyAsUtf8()
+		{
+			Engine.Boot();
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			HttpListener server = new HttpListener();
+			server.Prefixes.Add(url);
+			server.Start();
+			try
+			{
+				var received = server.GetContextAsync();
+				bool answered = false;
+				FCWebRequest.Instance.Post(url, "Zoë", w => answered = true);
+				Assert.True(RunUntil(() => received.IsCompleted, 10));
+				Assert.Equal(Encoding.UTF8.GetBytes("Zoë"), new BinaryReader(received.Result.Request.InputStream).ReadBytes(16));
+				received.Result.Response.Close();
+				Assert.True(RunUntil(() => answered, 10));
+			}
+			finally
+			{
+				server.Stop();
 			}
 		}
 

@@ -204,9 +204,7 @@ namespace TelmeLor.Framework.Networking
 			WWW wwwObj;
 			if (postData != null)
 			{
-				// ASCII encoding turns every non-ASCII character into '?', so the body should be
-				// ASCII.
-				byte[] pData = System.Text.Encoding.ASCII.GetBytes(postData.ToCharArray());
+				byte[] pData = System.Text.Encoding.UTF8.GetBytes(postData.ToCharArray());
 				wwwObj = new WWW(url, pData, headers);
 			}
 			else
@@ -239,7 +237,7 @@ namespace TelmeLor.Framework.Networking
 			WWW wwwObj;
 			if (postData != null)
 			{
-				byte[] pData = System.Text.Encoding.ASCII.GetBytes(postData.ToCharArray());
+				byte[] pData = System.Text.Encoding.UTF8.GetBytes(postData.ToCharArray());
 				wwwObj = new WWW(url, pData);
 			}
 			else

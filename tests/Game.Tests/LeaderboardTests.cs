@@ -91,10 +91,7 @@ namespace Game.Tests
 		public void APostSendsAnAccentedBodyAsUtf8()
 		{
 			Engine.Boot();
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-			probe.Stop();
+			string url = "http://127.0.0.1:" + FreePort() + "/";
 			HttpListener server = new HttpListener();
 			server.Prefixes.Add(url);
 			server.Start();
@@ -119,10 +116,7 @@ namespace Game.Tests
 			Engine.Boot();
 			if (_port == 0)
 			{
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				_port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
+				_port = FreePort();
 				new Thread(() => LeaderboardServer.Program.Main(new[] { _port.ToString() })) { IsBackground = true }.Start();
 				Assert.True(SpinWait.SpinUntil(() => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == _port), 5000));
 			}
@@ -134,6 +128,15 @@ namespace Game.Tests
 			manager._serviceHubUrl = hubUrl;
 			Assert.True(RunUntil(() => manager.isOTGLoggedIn && !manager.IsFetchingData(), 10));
 			return manager;
+		}
+
+		static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
 		}
 
 		/// <summary>
